@@ -1,0 +1,27 @@
+using System.Windows.Navigation;
+using Microsoft.Phone.Controls;
+
+namespace QiCheBaoJia.View
+{
+    public partial class NewsShare : PhoneApplicationPage
+    {
+        public NewsShare()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            base.OnNavigatedTo(e);
+            // Started on arrival and ended when leaving, so the page view covers only the time
+            // this page is shown.
+            App.OnPageStart(PageView.NewsShare);
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            base.OnNavigatedFrom(e);
+            App.OnPageEnd(PageView.NewsShare);
+        }
+    }
+}
