@@ -45,9 +45,20 @@ namespace System.Windows.Data
             foreach (var part in parts)
             {
                 if (value == null) return null;
-                var property = value.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance);
-                if (property == null) return null;
-                value = property.GetValue(value, null);
+                int bracket = part.IndexOf('[');
+                string name = bracket < 0 ? part : part.Substring(0, bracket);
+                if (name.Length > 0)
+                {
+                    var property = value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+                    if (property == null) return null;
+                    value = property.GetValue(value, null);
+                }
+                if (bracket >= 0)
+                {
+                    var list = value as System.Collections.IList;
+                    int index = int.Parse(part.Substring(bracket + 1, part.IndexOf(']') - bracket - 1));
+                    value = list != null && index < list.Count ? list[index] : null;
+                }
             }
             return Converter == null ? value : Converter.Convert(value, typeof(object), ConverterParameter, CultureInfo.CurrentCulture);
         }
