@@ -14,7 +14,7 @@ namespace TorneFen.Phone
     /// <summary>
     /// 扩展方法
     /// </summary>
-    public static class ExtensionMethods
+    public static partial class ExtensionMethods
     {
 
         /// <summary>
@@ -184,37 +184,6 @@ namespace TorneFen.Phone
         public static TAnonymousType ToAnonymousType<TAnonymousType>(this object anonyousEntity, TAnonymousType anonyousObject)
         {
             return (TAnonymousType)anonyousEntity;
-        }
-
-        /// <summary>
-        /// ToMd5
-        /// </summary>
-        /// <param name="inputString"></param>
-        /// <returns></returns>
-        public static string ToMd5(this string inputString)
-        {
-            return AsymmetricCrypto.GetMd5Content(inputString);
-        }
-
-        /// <summary>
-        /// FromBase64
-        /// </summary>
-        /// <param name="base64String"></param>
-        /// <returns></returns>
-        public static string FromBase64(this string base64String)
-        {
-            if (!string.IsNullOrEmpty(base64String))
-            {
-                var array = AsymmetricCrypto.GetByteArrayFromBase64(base64String);
-                // Null or empty input, or a null byte array from the decoder, gives an empty
-                // string.
-                if (array != null)
-                {
-                    return Encoding.UTF8.GetString(array, 0, array.Length);
-                }
-            }
-
-            return string.Empty;
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ using System.IO;
 
 namespace TorneFen.Phone
 {
-    public static class ExtensionMethods
+    public static partial class ExtensionMethods
     {
         #region Collection
 

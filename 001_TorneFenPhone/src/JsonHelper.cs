@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorneFen.Phone.Model;
-using TorneFen.Phone.Utils;
 using Newtonsoft.Json;
 
 namespace TorneFen.Phone

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TorneFen.Phone.Model;
-using TorneFen.Phone.Utils;
 using Microsoft.Phone.Controls;
 using Newtonsoft.Json;
 

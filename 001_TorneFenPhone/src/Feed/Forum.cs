@@ -1,5 +1,4 @@
 using TorneFen.Phone.Model;
-using TorneFen.Phone.Utils;
 
 namespace TorneFen.Phone.Feed
 {

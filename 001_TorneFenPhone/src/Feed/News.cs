@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TorneFen.Phone.Model;
-using TorneFen.Phone.Utils;
-using TorneFen.Phone.Enums;
 namespace TorneFen.Phone.Feed
 {
     public class News

@@ -3,7 +3,6 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Device.Location;
 using Microsoft.Phone.Shell;
-using TorneFen.Phone.Net;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

@@ -37,11 +37,11 @@ namespace QiCheBaoJia.ViewModel
             // Each CommercialInsurance is given the calculation it belongs to, so its Calculate
             // works on that calculation's own price and options.
             Calculation.InsuranceNo1 = new CommercialInsurance(Calculation);
-            Calculation.InsuranceNo1.MInsuranceType = InsuranceType.TBasic;
+            Calculation.InsuranceNo1.MInsuranceType = InsuranceType.Basic;
             Calculation.InsuranceNo2 = new CommercialInsurance(Calculation);
             Calculation.InsuranceNo2.MInsuranceType = InsuranceType.Economic;
             Calculation.InsuranceNo3 = new CommercialInsurance(Calculation);
-            Calculation.InsuranceNo3.MInsuranceType = InsuranceType.General;
+            Calculation.InsuranceNo3.MInsuranceType = InsuranceType.Full;
             Calculation.InsuranceNo4 = new CommercialInsurance(Calculation);
             Calculation.InsuranceNo4.MInsuranceType = InsuranceType.Userdefined;
             // A placeholder name, shown until a car model is chosen.
@@ -57,11 +57,11 @@ namespace QiCheBaoJia.ViewModel
             // The loan calculation gets its own four package instances. They are not shared with
             // the cash calculation.
             Calculation2.InsuranceNo1 = new CommercialInsurance(Calculation2);
-            Calculation2.InsuranceNo1.MInsuranceType = InsuranceType.TBasic;
+            Calculation2.InsuranceNo1.MInsuranceType = InsuranceType.Basic;
             Calculation2.InsuranceNo2 = new CommercialInsurance(Calculation2);
             Calculation2.InsuranceNo2.MInsuranceType = InsuranceType.Economic;
             Calculation2.InsuranceNo3 = new CommercialInsurance(Calculation2);
-            Calculation2.InsuranceNo3.MInsuranceType = InsuranceType.General;
+            Calculation2.InsuranceNo3.MInsuranceType = InsuranceType.Full;
             Calculation2.InsuranceNo4 = new CommercialInsurance(Calculation2);
             Calculation2.InsuranceNo4.MInsuranceType = InsuranceType.Userdefined;
             Calculation2.CarFullName = "请选择";
