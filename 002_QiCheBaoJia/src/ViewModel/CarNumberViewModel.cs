@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Navigation;
 using TorneFen.Phone;
-using TorneFen.Phone.CustomControl;
 using TorneFen.Phone.Data;
 using TorneFen.Phone.Model;
 using TorneFen.Phone.DataService;

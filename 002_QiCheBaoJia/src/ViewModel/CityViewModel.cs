@@ -12,7 +12,6 @@ using TorneFen.Phone.DataService;
 using Coding4Fun.Toolkit.Controls;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using TorneFen.Phone.Events;
 using System.Windows.Navigation;
 using GalaSoft.MvvmLight;
 

@@ -12,6 +12,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Phone.Controls;
 using QiCheBaoJia.View;
+using City = TorneFen.Phone.Model.City;
 using System.Windows.Controls;
 
 namespace QiCheBaoJia.ViewModel
