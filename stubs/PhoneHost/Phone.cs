@@ -39,7 +39,12 @@ namespace PhoneHost
             Messenger.Reset();
             System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
             Screen.Take();
+            Dispatcher.Current.Clear();
             Dispatcher.Current.BindToCurrentThread();
+            // The app's and library's static state starts anew, as in a new process.
+            foreach (var assembly in new[] { typeof(QiCheBaoJia.App).Assembly, typeof(TorneFen.Phone.AppConfig).Assembly })
+                foreach (var type in assembly.GetTypes())
+                    if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
             var phone = new Phone { App = new QiCheBaoJia.App() };
             PhoneApplicationService.Current.RaiseLaunching();
             phone.Frame.Navigate(new Uri("/" + StartPage(), UriKind.Relative));

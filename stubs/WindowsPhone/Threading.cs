@@ -26,6 +26,9 @@ namespace System.Windows.Threading
 
         public bool CheckAccess() { return _uiThreadId == -1 || _uiThreadId == Environment.CurrentManagedThreadId; }
 
+        /// <summary>Stand-in: drops what is queued (the phone stand-in starting the app anew).</summary>
+        public void Clear() { lock (_queue) _queue.Clear(); }
+
         /// <summary>Stand-in: the calling thread becomes the UI thread.</summary>
         public void BindToCurrentThread() { _uiThreadId = Environment.CurrentManagedThreadId; }
 

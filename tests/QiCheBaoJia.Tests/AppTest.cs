@@ -1,0 +1,46 @@
+using System;
+using System.IO.IsolatedStorage;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using CarApi;
+using PhoneHost;
+
+namespace QiCheBaoJia.Tests
+{
+    /// <summary>
+    /// Base of the job tests: one content server for the run on a free loopback port (reached through the
+    /// process-wide proxy, as the app reaches it), and the app started on the phone stand-in.
+    /// </summary>
+    public abstract class AppTest
+    {
+        private static readonly object Gate = new object();
+        private static bool _started;
+
+        protected AppTest()
+        {
+            lock (Gate)
+            {
+                if (_started) return;
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                CarApiServer.Start(port);
+                HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
+                _started = true;
+            }
+        }
+
+        /// <summary>Starts the app; a first start (clearStore) begins with an empty isolated store.</summary>
+        protected static Phone StartApp(bool clearStore = true)
+        {
+            if (clearStore)
+            {
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication()) store.Remove();
+                CarApiServer.Clear();
+            }
+            return Phone.Start();
+        }
+    }
+}
