@@ -164,7 +164,9 @@ namespace System.Windows.Controls
             base.PerformClick();
             var uri = NavigateUri;
             if (uri == null) return;
-            var page = Root as Page;
+            FrameworkElement e = this;
+            while (e != null && !(e is Page)) e = e.Parent;
+            var page = e as Page;
             if (page != null && page.NavigationService != null) page.NavigationService.Navigate(uri);
         }
     }
