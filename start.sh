@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT="${CARAPI_PORT:-5080}"
-dotnet build -v q -nologo stubs/CarApi/CarApi.csproj stubs/PhoneHost/PhoneHost.csproj >/dev/null
+for p in stubs/CarApi/CarApi.csproj stubs/PhoneHost/PhoneHost.csproj; do dotnet build -v q -nologo "$p" >/dev/null || { echo "build failed: $p"; exit 1; }; done
 dotnet stubs/CarApi/bin/Debug/net10.0/CarApi.dll --urls "http://127.0.0.1:$PORT" >/dev/null 2>&1 &
 CARAPI=$!
 trap 'kill $CARAPI 2>/dev/null' EXIT

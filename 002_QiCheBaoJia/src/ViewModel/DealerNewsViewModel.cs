@@ -21,7 +21,7 @@ namespace QiCheBaoJia.ViewModel
         {
             // The template is loaded once per view model; if loading fails or returns nothing,
             // NewsTemplate stays null.
-            _templateService = new UrlContentService(Constant.NewsPromotionConfig) { UpdateDataAction = UpdateTemplate, UpdateErrorAction = UpdatePageFailed };
+            _templateService = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsTemplate) { UpdateDataAction = UpdateTemplate, UpdateErrorAction = UpdatePageFailed };
             _templateService.LoadData();
         }
 
@@ -56,7 +56,7 @@ namespace QiCheBaoJia.ViewModel
         {
             NewsID = newsID;
             IsFirst = true;
-            _newsSerive = new UrlContentService(Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail };
+            _newsSerive = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail };
             _newsSerive.LoadData();
         }
 
