@@ -174,8 +174,8 @@ namespace QiCheBaoJia.ViewModel
         {
             // Mode and name are updated on every visit, but the list reloads only when the series
             // ID changes.
-            IsSelectMode = queryString.Get(Fields.State).AsInt();
-            var id = queryString.Get(Fields.SerialID).AsInt();
+            IsSelectMode = queryString.Get(Fields.IsSelectMode).AsInt();
+            var id = queryString.Get(Fields.ID).AsInt();
             SerialName = queryString.Get(Fields.Name);
             if (SerialID == id)
                 return;

@@ -97,7 +97,7 @@ namespace QiCheBaoJia.ViewModel
                 return;
             }
             var carSerial = sender as CarSerial;
-            Navigate(PageView.SerialDetail.AsUri(Fields.SerialId, carSerial.SerialID, Fields.CarName, carSerial.AliasName));
+            Navigate(PageView.SerialDetail.AsUri(Fields.CarSerialID, carSerial.SerialID, Fields.CarSerialName, carSerial.AliasName));
 
         }
         /// <summary>

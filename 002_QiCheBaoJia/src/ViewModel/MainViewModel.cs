@@ -316,7 +316,7 @@ namespace QiCheBaoJia.ViewModel
             // The series is also sent by message so the detail page can use it before it reads the
             // query string.
             Messenger.Default.Send<CarSerial>(carserial, PageView.SerialDetail);
-            base.Navigate(PageViewMethod.AsUri(PageView.SerialDetail, Fields.SerialID, carserial.SerialID, Fields.TITLE, carserial.AliasName));
+            base.Navigate(PageViewMethod.AsUri(PageView.SerialDetail, Fields.CarSerialID, carserial.SerialID, Fields.CarSerialName, carserial.AliasName));
         }
 
         /// <summary>

@@ -20,6 +20,19 @@ namespace QiCheBaoJia.ViewModel
         private int _isSelectMode;
         private TabByName<CarMaster> _masterList;
         private TabByName<CarMaster> _masterGroupTabs;
+
+        public MasterListViewModel()
+        {
+            this.IsLoading = true;
+            this.MasterSelectCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>(MasterSelected);
+            this._masterService = new MasterListService()
+            {
+                UpdateDataAction = UpdateMasterList,
+                UpdateErrorAction = this.UpdatePageFailed
+            };
+            this._masterService.LoadData();
+        }
+
         /// <summary>
         /// 车系列表选择事件
         /// </summary>
@@ -40,7 +53,7 @@ namespace QiCheBaoJia.ViewModel
             {
                 // The select-mode flag goes onto the query string only when the list is not the
                 // one opened from the main page.
-                base.Navigate(list.Name == "listMasterFromMainPage" ? PageViewMethod.AsUri(PageView.SerialList, Fields.MasterID, master.MasterID, Fields.TITLE, master.Name) : PageViewMethod.AsUri(PageView.SerialList, Fields.MasterID, master.MasterID, Fields.TITLE, master.Name, Fields.FLAG, this.IsSelectMode));
+                base.Navigate(list.Name == "listMasterFromMainPage" ? PageViewMethod.AsUri(PageView.SerialList, Fields.ID, master.MasterID, Fields.Name, master.Name) : PageViewMethod.AsUri(PageView.SerialList, Fields.ID, master.MasterID, Fields.Name, master.Name, Fields.IsSelectMode, this.IsSelectMode));
             }
         }
 

@@ -218,7 +218,7 @@ namespace QiCheBaoJia.ViewModel
                 SetSelectAndBack(current);
                 return;
             }
-            Navigate(PageViewMethod.AsUri(PageView.SerialDetail, Fields.SerialID, current.SerialID, Fields.SerialName, current.AliasName));
+            Navigate(PageViewMethod.AsUri(PageView.SerialDetail, Fields.CarSerialID, current.SerialID, Fields.CarSerialName, current.AliasName));
         }
 
 

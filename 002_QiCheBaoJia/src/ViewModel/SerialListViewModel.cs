@@ -190,7 +190,7 @@ namespace QiCheBaoJia.ViewModel
                     // addition to the query string.
                     GeneralViewModel.PageParameter = serial;
                     Messenger.Default.Send(serial, PageView.SerialDetail);
-                    Navigate(PageView.SerialDetail.AsUri(Fields.ID, serial.SerialID, Fields.Name, serial.AliasName));
+                    Navigate(PageView.SerialDetail.AsUri(Fields.CarSerialID, serial.SerialID, Fields.CarSerialName, serial.AliasName));
                     break;
             
             }
