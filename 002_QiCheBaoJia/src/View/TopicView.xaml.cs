@@ -20,9 +20,9 @@ namespace QiCheBaoJia.View
             App.OnPageStart(PageView.TopicView);
 			// Missing or non-numeric query values go through AsInt before building the topic URL,
 			// so the URL depends on how AsInt treats them.
+			var forumid = this.NavigationContext.QueryString.Get(Fields.ForumID).AsInt();
 			var topicid = this.NavigationContext.QueryString.Get(Fields.TopicID).AsInt();
-			var topictype = this.NavigationContext.QueryString.Get(Fields.TopicType).AsInt();
-			var url = Forum.TopicPage(topicid, topictype);
+			var url = Forum.TopicPage(forumid, topicid);
 			// The progress indicator is visible from page load and is hidden by any of the three
 			// browser events below.
 			this.webBrower.Navigate(new System.Uri(url));

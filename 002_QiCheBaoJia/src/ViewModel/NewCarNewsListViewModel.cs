@@ -185,7 +185,7 @@ namespace QiCheBaoJia.ViewModel
             // arrives before the page registers.
             QiCheBaoJia.View.NewsView.DefaultNews = news;
             Messenger.Default.Send(news, PageView.NewsView);
-            base.Navigate(PageViewMethod.AsUri(PageView.NewsView, Fields.ID, news.NewsID));
+            base.Navigate(PageViewMethod.AsUri(PageView.NewsView, Fields.NewsID, news.NewsID));
         }
         #endregion
 

@@ -52,7 +52,7 @@ namespace QiCheBaoJia.ViewModel
             _templateService = new UrlContentService(tempUrl, true)
             {
                 UpdateDataAction = UpdateTemplate,
-                UpdateErrorAction = UpdatePageFailed
+                UpdateErrorAction = ExecuteFail
             };
             _templateService.LoadData();
             

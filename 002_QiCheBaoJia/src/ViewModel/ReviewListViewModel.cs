@@ -25,6 +25,7 @@ namespace QiCheBaoJia.ViewModel
         public ReviewListViewModel()
         {
             IsLoading = true;
+            SelectReviewCommand = new RelayCommand<object>(ReviewSelected);
             InitialData();
         }
 
@@ -58,6 +59,13 @@ namespace QiCheBaoJia.ViewModel
 
         private void ReviewSelected(object argu)
         {
+            // Clearing SelectedItem below fires the command again, so only a review goes on.
+            var listBox = argu.AsListBox();
+            if (listBox == null || listBox.SelectedItem is ReviewDetail == false)
+                return;
+            PageParameter = listBox.SelectedItem;
+            listBox.SelectedItem = null;
+            Navigate(PageViewMethod.AsUri(PageView.ReviewDetail));
         }
 
         public override void OnNavigatedTo(IDictionary<string, string> queryString, System.Windows.Navigation.NavigationEventArgs e)
