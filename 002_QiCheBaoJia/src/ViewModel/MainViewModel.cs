@@ -131,9 +131,9 @@ namespace QiCheBaoJia.ViewModel
                 if (list.IsEmpty()) return;
                 //提取Key
                 List<string> configKeys = null;
-                // When the first tab has no key, keys saved under "configKey" are reused, but only
-                // if their count matches the tab count exactly.
-                if (string.IsNullOrEmpty(list[0].Key) && AppData.TryGet<List<string>>("configKey", out configKeys) && configKeys.Count == list.Count)
+                // When the first tab has no key, the saved keys are reused, but only if their count
+                // matches the tab count exactly.
+                if (string.IsNullOrEmpty(list[0].Key) && AppData.TryGet<List<string>>("hotbrand2013_keys", out configKeys) && configKeys.Count == list.Count)
                 {
                     for (int i = 0; i < configKeys.Count; i++)
                     {
@@ -142,8 +142,7 @@ namespace QiCheBaoJia.ViewModel
                 }
 
                 this.SerialGroupTabs.AddRange(list, false);
-                // Keys are stored under a different name than the one read above, and only when no
-                // saved keys were found.
+                // Keys are stored only when no saved keys were found.
                 if (configKeys == null) AppData.Add("hotbrand2013_keys", list.Select(item => item.Key).ToList());
 
             });
@@ -221,9 +220,10 @@ namespace QiCheBaoJia.ViewModel
                 {
                     (sender as ScrollViewer).ScrollToVerticalOffset(0);
                 }
-                // Paging is reset first and NextPromationList then loads the first page again;
-                // refresh mode makes AddRange replace rather than append.
+                // Paging is reset to before the first page, so NextPromationList (which steps the
+                // page first) loads page 1 again; refresh mode makes AddRange replace rather than append.
                 this._promotionService.InitialPage();
+                this._promotionService.PageIndex = 0;
                 this.NextPromationList();
             });
         }
