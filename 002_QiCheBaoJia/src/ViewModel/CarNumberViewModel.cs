@@ -172,7 +172,7 @@ namespace QiCheBaoJia.ViewModel
         {
             Navigate(PageViewMethod.AsUri(
                   PageView.CarNumberAdd,
-                      Fields.ProvinceID,
+                      Fields.CityID,
                       CurrentCityID
                 )
             );
@@ -191,7 +191,7 @@ namespace QiCheBaoJia.ViewModel
             }
             Navigate(PageViewMethod.AsUri(
                   PageView.CarNumberEdit,
-                      Fields.ProvinceID,
+                      Fields.CityID,
                       CurrentCityID
                 )
             );
@@ -218,7 +218,7 @@ namespace QiCheBaoJia.ViewModel
             }
             Navigate(PageViewMethod.AsUri(
                   PageView.WeiBo,
-                      Fields.ProvinceName,
+                      Fields.URLData1,
                       content
                 )
             );
