@@ -35,6 +35,7 @@ namespace PhoneHost
         /// <summary>Starts the app as a fresh process would: no view models, messages or settings left in memory.</summary>
         public static Phone Start()
         {
+            WebRequests.Watch();
             SimpleIoc.Default.Reset();
             Messenger.Reset();
             System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
@@ -62,10 +63,15 @@ namespace PhoneHost
             }
         }
 
-        /// <summary>Runs the UI queue until it stays idle, lays out the page, and collects what was shown.</summary>
+        /// <summary>
+        /// Runs the UI queue until it stays idle and no web request is on its way, lays out the page, and
+        /// collects what was shown.
+        /// </summary>
         public void Run(int quietMilliseconds)
         {
-            Dispatcher.Current.RunUntilIdle(quietMilliseconds);
+            var start = DateTime.UtcNow;
+            do Dispatcher.Current.RunUntilIdle(quietMilliseconds);
+            while (WebRequests.InFlight > 0 && (DateTime.UtcNow - start).TotalSeconds < 30);
             // As on the phone, a pivot that has items shows (selects) its first one.
             if (Page != null)
                 foreach (var pivot in Page.NamedElements.Select(n => n.Value).OfType<Pivot>())
@@ -227,5 +233,35 @@ namespace PhoneHost
             s = s.Replace("\r", " ").Replace("\n", " ");
             return s.Length <= max ? s : s.Substring(0, max) + "…";
         }
+    }
+
+    /// <summary>Counts the app's web requests on their way, from HttpClient's diagnostic events.</summary>
+    internal class WebRequests : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        private static int _inFlight;
+        public static int InFlight { get { return _inFlight; } }
+
+        private static bool _watching;
+
+        public static void Watch()
+        {
+            if (_watching) return;
+            _watching = true;
+            System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new WebRequests());
+        }
+
+        public void OnNext(System.Diagnostics.DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.Request") System.Threading.Interlocked.Increment(ref _inFlight);
+            else if (e.Key == "System.Net.Http.Response") System.Threading.Interlocked.Decrement(ref _inFlight);
+        }
+
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
     }
 }
