@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using TorneFen.Phone.Feed;
 using TorneFen.Phone.Model;
@@ -155,6 +156,8 @@ namespace TorneFen.Phone.DataService
                 }
             }
 
+            if (col != null) result.Insert(0, col);
+
             // The size item is added at the front only when there is more than one other
             // parameter.
             if (size.Count > 0 && result.Count > 1)
@@ -177,7 +180,7 @@ namespace TorneFen.Phone.DataService
                 List<CarOutColor> colorList = JsonHelper.DeserializeList<CarOutColor>(ParamList["CarColorList"].ToString());
                 if (colorList != null && colorList.Count > 0)
                 {
-                    CarParamItem colors = new CarParamItem() { GroupName = "车身颜色", Value = colorList[0].Url };
+                    CarParamItem colors = new CarParamItem() { GroupName = "车身颜色", Value = colorList[0].Url, ColorList = new ObservableCollection<CarOutColor>() };
                     colors.ColorList.AddRange(colorList, false);
                     return colors;
                 }

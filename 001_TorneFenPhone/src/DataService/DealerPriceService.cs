@@ -16,7 +16,19 @@ namespace TorneFen.Phone.DataService
         /// </summary>
         public DealerPriceService(int cityID, int carID)
             : base(Dealer.PriceList(cityID, carID, 1, 1,100), true)
-        { }
+        {
+            PageIndex = 1;
+            PageSize = 100;
+        }
+
+        /// <summary>
+        /// 换成下一页的请求
+        /// </summary>
+        public void NextPage(int cityID, int carID)
+        {
+            PageIndex++;
+            CurrentRequest = new WebHelper(Dealer.PriceList(cityID, carID, 1, PageIndex, PageSize));
+        }
 
         public override void LoadData()
         {

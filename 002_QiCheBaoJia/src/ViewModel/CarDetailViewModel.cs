@@ -131,7 +131,7 @@ namespace QiCheBaoJia.ViewModel
             // The selected DealerPrice is handed to the dealer page through PageParameter, while
             // the query string carries only the IDs and the car name.
             PageParameter = selectValue;
-            Navigate(PageView.DealerView.AsUri(Fields.DealerID, selectValue.DealerID, Fields.CarID, selectValue.CarID, Fields.Name, CarName));
+            Navigate(PageView.DealerView.AsUri(Fields.DealerID, selectValue.DealerID, Fields.ID, selectValue.CarID, Fields.CarName, CarName));
         }
         #endregion
 
@@ -145,6 +145,9 @@ namespace QiCheBaoJia.ViewModel
             IsLoading = true;
             _priceDetail = null;
             DealerOrderCommand = new RelayCommand<object>(ToDealerOrder);
+            DealerSelectedCommand = new RelayCommand<object>(SelectedDealer);
+            RefreshCommand = new RelayCommand<object>(RefreshDealerList);
+            NextPageCommand = new RelayCommand(NextDealerList);
 
             // Only City messages sent with the CarDetail token reach this view model, so a city
             // picked for another page does not reload these quotes.
@@ -243,9 +246,20 @@ namespace QiCheBaoJia.ViewModel
             IsLoading = true;
             DealerList.Clear();
             _dealerService.LoadData();
-            // The command is created lazily on the first dealer load and then reused.
-            if (DealerSelectedCommand == null)
-                DealerSelectedCommand = new RelayCommand<object>(SelectedDealer);
+        }
+
+        private void RefreshDealerList(object sender)
+        {
+            if (sender is ScrollViewer)
+                (sender as ScrollViewer).ScrollToVerticalOffset(0);
+            InitialDealerList();
+        }
+
+        private void NextDealerList()
+        {
+            IsLoading = true;
+            _dealerService.NextPage(CurrentCity.CityID, CarID);
+            _dealerService.LoadData();
         }
 
         /// <summary>
@@ -261,9 +275,10 @@ namespace QiCheBaoJia.ViewModel
             Deployment.Current.Dispatcher.BeginInvoke(() =>
                                                        {
                                                            IsLoading = false;
-                                                           IsEmpty = list.IsEmpty();
-                                                           if (!IsEmpty)
-                                                               DealerList.AddRange(list, true);
+                                                           // 下一页追加在已有报价之后；不满一页即没有下一页
+                                                           DealerList.AddRange(list, false);
+                                                           IsEmpty = DealerList.Count == 0;
+                                                           HasMore = list != null && list.Count == _dealerService.PageSize;
                                                        });
         }
 

@@ -277,6 +277,8 @@ namespace QiCheBaoJia.ViewModel
         {
             EnquiryOrder = GeneralViewModel.PageParameter as DealerEnquiryOrder;
             GeneralViewModel.PageParameter = null;
+            // An earlier trade-in order is dropped, so the lost-focus checks look at this order.
+            SwapOrder = new DealerSwapOrder();
 
             // Only TypeID 1 (lowest-price enquiry) and 2 (test drive) set the title and prompts;
             // any other value leaves the previous title and flags in place.

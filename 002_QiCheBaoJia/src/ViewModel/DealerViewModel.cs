@@ -118,16 +118,6 @@ namespace QiCheBaoJia.ViewModel
             AllowFavorite = true;
             IsAddFavorite = true;
             
-            //获取经销商报价页传递过来的经销商信息参数
-            if (PageParameter is DealerPrice)
-            {
-                PriceInfo = PageParameter as DealerPrice;
-                // SmsPrice is a string flag; only "1" turns SMS on.
-                HasSms =  PriceInfo.SmsPrice == "1";
-                DealerInfo = PriceInfo.AsDealerDetail();
-                IsLoading = false;
-                PageParameter = null;
-            }
             //事件绑定
             QueryOrOrderCommand = new RelayCommand<object>(QueryOrderCommand);
             OpenWebCommand = new RelayCommand<object>(OpenWeb);
@@ -203,6 +193,17 @@ namespace QiCheBaoJia.ViewModel
         public override void OnNavigatedTo(IDictionary<string, string> queryString, NavigationEventArgs e)
         {
             #region 获取参数值
+
+            //获取经销商报价页传递过来的经销商信息参数（单例，每次导航都取）
+            if (PageParameter is DealerPrice)
+            {
+                PriceInfo = PageParameter as DealerPrice;
+                // SmsPrice is a string flag; only "1" turns SMS on.
+                HasSms =  PriceInfo.SmsPrice == "1";
+                DealerInfo = PriceInfo.AsDealerDetail();
+                IsLoading = false;
+                PageParameter = null;
+            }
 
             var dealerID = queryString.Get(Fields.DealerID).AsInt();
             CarID = queryString.Get(Fields.ID).AsInt();
