@@ -1,6 +1,5 @@
 using System.Linq;
 using CarApi;
-using GalaSoft.MvvmLight.Messaging;
 using PhoneHost;
 using QiCheBaoJia.ViewModel;
 using TorneFen.Phone;
@@ -63,9 +62,13 @@ namespace QiCheBaoJia.Tests
             phone.Do("type txtMiles 5");
             phone.Do("tap linkSelectCar");
             Assert.Equal(2, ((MasterListViewModel)phone.ViewModel).IsSelectMode);
-            // What CarList sends in select mode when the old car is tapped, then back to the order.
-            Messenger.Default.Send(new CarModel { Car_ID = "110202", Car_Name = "2.0T 四驱", Car_YearType = "2014", SerialName = "安达X5" }, PageView.DealerSwapOrder);
-            phone.Do("back");
+            phone.Do("wait");
+            phone.Do("tap listMaster 1");
+            phone.Do("wait");
+            phone.Do("tap listSerial 1");
+            phone.Do("wait");
+            phone.Do("tap listCar 0");
+            Assert.EndsWith("DealerSwapOrder.xaml", phone.Frame.CurrentSource.OriginalString);
             string screen = phone.Do("tap btnSubmit") + phone.Do("wait");
 
             var sent = Assert.Single(CarApiServer.Orders);
