@@ -32,9 +32,8 @@ namespace TorneFen.Phone.DataService
             List<DealerNews> results = new List<DealerNews>();
             if (!list.IsEmpty())
             {
-                // Type 2 items are removed, though the URL asks for type 2; PromotionNewsType
-                // holds that same value.
-                results.AddRange((from item in list where item.NewsType != 2 select item));
+                // Type 2 items (PromotionNewsType) are kept: the page opens them as promotions.
+                results.AddRange(list);
             }
 
             return results;

@@ -61,7 +61,7 @@ namespace QiCheBaoJia.ViewModel
             PhotoSelectedCommand = new RelayCommand<object>(SelectedPhoto);
             PhotoExplainSelectedCommand = new RelayCommand(() => { SelectedPhoto(PhotoExplain); });
             PromotionSelectedCommand = new RelayCommand<object>(SelectedPromotion);
-            SelectCityCommand = new RelayCommand(() => { Navigate(PageViewMethod.AsUri(PageView.City)); });
+            SelectCityCommand = new RelayCommand(() => { Navigate(PageViewMethod.AsUri(PageView.City, Fields.Type, 2)); });
             NewsSelectedCommand = new RelayCommand<object>(SelectedNews);
             SelectReviewCommand = new RelayCommand<object>(ReviewSelected);
 
@@ -129,14 +129,13 @@ namespace QiCheBaoJia.ViewModel
 
             // Each section is queued separately on the dispatcher, so the loaders start only after
             // the navigation handler returns. The order of the results is not guaranteed, because
-            // each service calls back on its own.
+            // each service calls back on its own. The forum waits for the detail, which holds its id.
             Deployment.Current.Dispatcher.BeginInvoke(InitialSerialDetail);
             Deployment.Current.Dispatcher.BeginInvoke(InitialCarList);
             Deployment.Current.Dispatcher.BeginInvoke(InitialPhotoList);
             Deployment.Current.Dispatcher.BeginInvoke(InitialPromotionList);
             Deployment.Current.Dispatcher.BeginInvoke(InitialNewsList);
             Deployment.Current.Dispatcher.BeginInvoke(InitialReviewReport);
-            Deployment.Current.Dispatcher.BeginInvoke(InitialForum);
         }
 
         private void CurrentCarSerialCallBack(CarSerial newSerial)
@@ -207,8 +206,8 @@ namespace QiCheBaoJia.ViewModel
             {
                 // Only the first returned series is used, and a null or empty result leaves
                 // CurrentSerial unchanged. The update is marshalled to the UI thread, because
-                // CurrentSerial raises PropertyChanged for bindings.
-                Deployment.Current.Dispatcher.BeginInvoke(() => { CurrentSerial = obj[0]; });
+                // CurrentSerial raises PropertyChanged for bindings. Its ForumID then starts the forum.
+                Deployment.Current.Dispatcher.BeginInvoke(() => { CurrentSerial = obj[0]; InitialForum(); });
             }
         }
 
@@ -360,8 +359,8 @@ namespace QiCheBaoJia.ViewModel
 
             Navigate(PageViewMethod.AsUri(PageView.CarDetail, new object[]
             {
-                Fields.CarTypeID, carModel.CarID,
-                Fields.CarSerialName, carModel.GetCarFullName()
+                Fields.CarID, carModel.CarID,
+                Fields.Name, carModel.GetCarFullName()
             }));
         }
 
@@ -449,7 +448,7 @@ namespace QiCheBaoJia.ViewModel
             // receiving page is expected to read it.
             GeneralViewModel.PageParameter = photoAlbum;
 
-            Navigate(PageViewMethod.AsUri(PageView.PhotoList, new object[] { Fields.CarSerialID, CurrentSerial.SerialID, Fields.PhotoID, photo.PhotoID, Fields.CarSerialName, CurrentSerial.AliasName }));
+            Navigate(PageViewMethod.AsUri(PageView.PhotoList, new object[] { Fields.SerialID, CurrentSerial.SerialID, Fields.PhotoGroupID, photo.PhotoID, Fields.SerialName, CurrentSerial.AliasName }));
         }
 
         /// <summary>
@@ -548,7 +547,7 @@ namespace QiCheBaoJia.ViewModel
             // other dealer news opens the general dealer news page.
             if (_dealerService.PromotionNewsType.Contains(news.NewsType))
             {
-                Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, new object[] { Fields.NewsID, news.NewsID, Fields.CarSerialName, news.Title, Fields.CarTypeID, "0", Fields.CarFactoryID, news.DealerID }));
+                Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, new object[] { Fields.NewsID, news.NewsID, Fields.CarName, news.Title, Fields.CarTypeID, "0", Fields.DealerID, news.DealerID }));
                 return;
             }
 
@@ -558,7 +557,7 @@ namespace QiCheBaoJia.ViewModel
 
             Messenger.Default.Send<DealerNews>(news, PageView.DealerNews);
 
-            Navigate(PageViewMethod.AsUri(PageView.DealerNews, new object[] { Fields.NewsID, news.NewsID, Fields.CarFactoryID, news.DealerID, Fields.CarSerialName, news.Title }));
+            Navigate(PageViewMethod.AsUri(PageView.DealerNews, new object[] { Fields.newsid, news.NewsID, Fields.dealerid, news.DealerID, Fields.CarSerialName, news.Title }));
         }
 
         /// <summary>
@@ -653,7 +652,7 @@ namespace QiCheBaoJia.ViewModel
                 navigateType = navigateType * -1;
             }
 
-            Navigate(PageViewMethod.AsUri(PageView.ReviewList, new object[] { Fields.CarSerialID, CurrentSerial.SerialID, Fields.CarSerialName, CurrentSerial.AliasName, Fields.ListType, navigateType }));
+            Navigate(PageViewMethod.AsUri(PageView.ReviewList, new object[] { Fields.SerialID, CurrentSerial.SerialID, Fields.SerialName, CurrentSerial.AliasName, Fields.Index, navigateType }));
         }
 
         /// <summary>
@@ -851,10 +850,8 @@ namespace QiCheBaoJia.ViewModel
 
         private void InitialForum()
         {
-            // CurrentSerial may still be the series passed in by the page parameter or messenger,
-            // since InitialSerialDetail fills it asynchronously. The forum id read here is
-            // therefore whatever is set when this queued call runs. The empty flag set here is
-            // overwritten a few lines below.
+            // Called once the series detail has arrived, so CurrentSerial holds the forum id. The
+            // empty flag set here is overwritten a few lines below.
             ForumIsEmpty = CurrentSerial.ForumID < 1;
 
             _forumService = new ForumTopicService(CurrentSerial.ForumID, 1)
