@@ -77,8 +77,9 @@ namespace PhoneHost
         /// <summary>Plays one line of the user's input and returns the screen.</summary>
         public string Do(string line)
         {
-            _shown.Clear();
             var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            // What was shown stays listed until the next touch (wait and show only look).
+            if (words.Length > 0 && words[0] != "wait" && words[0] != "show") _shown.Clear();
             if (words.Length == 0) return Render();
             int quiet = 300;
             switch (words[0])
@@ -181,7 +182,8 @@ namespace PhoneHost
             text.AppendLine("  view model " + viewModel.GetType().Name + ":");
             foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (property.GetIndexParameters().Length > 0 || typeof(System.Windows.Input.ICommand).IsAssignableFrom(property.PropertyType)) continue;
+                // A page that is its own DataContext shows only its own properties.
+                if (property.DeclaringType.Assembly == typeof(UIElement).Assembly || property.GetIndexParameters().Length > 0 || typeof(System.Windows.Input.ICommand).IsAssignableFrom(property.PropertyType)) continue;
                 object value;
                 try { value = property.GetValue(viewModel, null); }
                 catch (Exception) { continue; }

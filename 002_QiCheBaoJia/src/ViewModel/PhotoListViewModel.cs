@@ -143,7 +143,7 @@ namespace QiCheBaoJia.ViewModel
             // The Pivot index is used as the PhotoData key; this relies on the Pivot pages
             // following AlbumList order.
             View.PhotoView.DefaultData = PhotoData[index];
-            Navigate(PageViewMethod.AsUri(PageView.PhotoView, Fields.Index, photo.ImageIndex));
+            Navigate(PageViewMethod.AsUri(PageView.PhotoView, Fields.ID, photo.ImageIndex));
         }
 
         private void FillupPhotoList(List<PhotoList> list, object extendData)

@@ -1,0 +1,51 @@
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Net.Http;
+using Microsoft.Phone.Controls;
+using QiCheBaoJia.ViewModel;
+using TorneFen.Phone.Model;
+using Xunit;
+
+namespace QiCheBaoJia.Tests
+{
+    /// <summary>A series' albums, a photo full screen, and saving it to the phone's picture library.</summary>
+    [Collection("Isolated")]
+    public class PhotoTests : AppTest
+    {
+        [Fact]
+        public void AlbumsLoadByPagesAndAPhotoOpensAtItsPlaceAndIsSaved()
+        {
+            var phone = StartApp();
+            phone.Do("open /View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=安达A3");
+            phone.Do("wait");
+            phone.Do("tap listPhoto 0");
+            phone.Do("wait");
+            var albums = (PhotoListViewModel)phone.ViewModel;
+            Assert.Equal(new[] { "外观", "内饰", "空间", "官方图", "图解" }, albums.AlbumList.Select(a => a.GroupName));
+            Assert.Equal(21, albums.AlbumList[0].Items.Count);
+            phone.Do("tap btnMore");
+            Assert.Equal(25, albums.AlbumList[0].Items.Count);
+
+            phone.Do("tap listPhoto 2");
+            var shown = (PhotoList)((Pivot)phone.Find("pivotList")).SelectedItem;
+            Assert.Equal("3/25", shown.Name);
+
+            phone.Do("appbar 0");
+            phone.Do("wait");
+            Assert.Contains("toast: 图片保存成功！　　[点击查看]", phone.Shown);
+            byte[] saved;
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var file = store.OpenFile("MediaLibrary/" + store.GetFileNames("MediaLibrary/*").Single(), FileMode.Open, FileAccess.Read))
+            using (var bytes = new MemoryStream())
+            {
+                file.CopyTo(bytes);
+                saved = bytes.ToArray();
+            }
+            Assert.Equal(new HttpClient().GetByteArrayAsync(shown.ImageUrl).Result, saved);
+
+            phone.Do("tap toast");
+            Assert.Contains("task: photo chooser", phone.Shown);
+        }
+    }
+}
