@@ -44,8 +44,12 @@ namespace PhoneHost
             Dispatcher.Current.BindToCurrentThread();
             // The app's and library's static state starts anew, as in a new process.
             foreach (var assembly in new[] { typeof(QiCheBaoJia.App).Assembly, typeof(TorneFen.Phone.AppConfig).Assembly })
-                foreach (var type in assembly.GetTypes())
-                    if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+                foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                {
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+                }
             var phone = new Phone { App = new QiCheBaoJia.App() };
             PhoneApplicationService.Current.RaiseLaunching();
             phone.Frame.Navigate(new Uri("/" + StartPage(), UriKind.Relative));
