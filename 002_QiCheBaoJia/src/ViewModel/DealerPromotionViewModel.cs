@@ -384,7 +384,7 @@ namespace QiCheBaoJia.ViewModel
             var cardata = list.SelectedItem as DealerPromotionItem;
             // The selection is cleared so tapping the same car again raises a new selection.
             list.SelectedItem = null;
-            Navigate(PageView.CarDetail.AsUri(Fields.ID, cardata.CarID, Fields.CarName, cardata.CarName));
+            Navigate(PageView.CarDetail.AsUri(Fields.CarID, cardata.CarID, Fields.Name, cardata.CarName));
         }
     }
 }

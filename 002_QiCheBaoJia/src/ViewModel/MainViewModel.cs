@@ -330,7 +330,7 @@ namespace QiCheBaoJia.ViewModel
 
             item.SelectedItem = null;
             PageParameter = dealerPromotion;
-            base.Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, Fields.ID, dealerPromotion.NewsID, Fields.TITLE, dealerPromotion.CarName, Fields.SubjectID, dealerPromotion.CarID, Fields.DealerID, dealerPromotion.DealerID));
+            base.Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, Fields.NewsID, dealerPromotion.NewsID, Fields.CarName, dealerPromotion.CarName, Fields.DealerID, dealerPromotion.DealerID));
         }
     
         #endregion
