@@ -30,7 +30,12 @@ namespace QiCheBaoJia.ViewModel
             if (obj == null || obj.Count == 0)
                 return;
 
-            NewsTemplate = obj[0];
+            // Set on the UI thread like the body; a body that arrived first is shown now.
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                NewsTemplate = obj[0];
+                if (NewsContent != null) ExecuteLoading();
+            });
         }
         #endregion
 
@@ -56,7 +61,7 @@ namespace QiCheBaoJia.ViewModel
         {
             NewsID = newsID;
             IsFirst = true;
-            _newsSerive = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail };
+            _newsSerive = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail, EmptyContent = EmptyNewsCallback };
             _newsSerive.LoadData();
         }
 
@@ -82,7 +87,8 @@ namespace QiCheBaoJia.ViewModel
         private void UpdateContent(List<string> obj)
         {
             // Null or empty content is routed to the fail callback. Content is set on the UI
-            // thread before LoadingAction runs, so the action can read NewsContent.
+            // thread before LoadingAction runs, so the action can read NewsContent; until the
+            // template arrives, UpdateTemplate runs it instead.
             if (obj == null || obj.Count == 0)
             {
                 ExecuteFail(null);
@@ -91,7 +97,7 @@ namespace QiCheBaoJia.ViewModel
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
                 NewsContent = obj[0];
-                ExecuteLoading();
+                if (NewsTemplate != null) ExecuteLoading();
             });
         }
 
