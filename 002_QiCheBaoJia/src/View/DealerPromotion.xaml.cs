@@ -18,6 +18,9 @@ namespace QiCheBaoJia.View
             base.OnNavigatedTo(e);
 
             App.OnPageStart(PageView.DealerPromotion);
+            // The order list stands in for one order button per car: cleared on return so the same
+            // car can be ordered again.
+            listCarOrder.SelectedItem = null;
 
             var vm = this.DataContext.AsViewModel();
             if (vm == null) { return; }
