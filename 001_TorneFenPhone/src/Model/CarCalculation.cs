@@ -31,15 +31,13 @@ namespace TorneFen.Phone.Model
             LicensingFees = 500; //上牌费
             if (IsCredit)
             {
-                // This uses SumTax from the previous run, because SumTax is only refreshed two
-                // lines later. The first credit calculation can therefore use a stale or zero tax
-                // total.
+                // SumTax is refreshed first, so the down payment includes this run's taxes.
+                SumTax = PurchaseTax + Ctali + LicensingFees + UsageTax;  // 总  购置税+交强险+上牌费+车船税
                 FirstPay = CarPrice * FirstPayRate + this.SumTax + this.VISum;   //首付             
                 // This is the standard annuity payment on the financed part, rounded to a whole
                 // amount. Example: 100000 at 70% financed, rate 0.005125, over 36 months gives
-                // about 2111. A rate of 0 would divide by zero and give NaN.
+                // about 2134. A rate of 0 would divide by zero and give NaN.
                 MonthPayNum = Math.Round(CarPrice * (1 - FirstPayRate) * MonthPayRate * Math.Pow((1 + MonthPayRate), (PayYear * 12)) / (Math.Pow((1 + MonthPayRate), (PayYear * 12)) - 1), 0);    //每月月供
-                SumTax = PurchaseTax + Ctali + LicensingFees + UsageTax;  // 总  购置税+交强险+上牌费+车船税
                 // The loan total is rounded to a whole number with no unit suffix, unlike the cash
                 // total below.
                 SumPrice = (FirstPay + MonthPayNum * payYear * 12).ToString("F0");
@@ -677,8 +675,8 @@ namespace TorneFen.Phone.Model
             }
         }
         /// <summary>
-        /// The amounts here differ from the picker list above, and the "3.0L-4.0)" key has a stray
-        /// parenthesis, so lookups by picker key miss it. Built fresh on each get.
+        /// The amounts here differ from the picker list above; the keys match the picker keys. Built
+        /// fresh on each get.
         /// </summary>
         public Dictionary<string, double> DicUsageTax
         {
@@ -691,7 +689,7 @@ namespace TorneFen.Phone.Model
                 usageTaxPicker.Add("1.6L-2.0(含)", 480);
                 usageTaxPicker.Add("2.0L-2.5(含)", 900);
                 usageTaxPicker.Add("2.5L-3.0", 1920);
-                usageTaxPicker.Add("3.0L-4.0)", 3480);
+                usageTaxPicker.Add("3.0L-4.0", 3480);
                 usageTaxPicker.Add("4.0以上", 5280);
                 return usageTaxPicker;
 

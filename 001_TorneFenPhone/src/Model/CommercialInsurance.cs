@@ -171,13 +171,13 @@ namespace TorneFen.Phone.Model
             get
             {
                 List<ListPickerData> List=new List<ListPickerData>();
-                List.Add(new ListPickerData(this) { Value = "75", Key = "1.0L(含以下)", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "105", Key = "1.0-1.6L(含)", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "120", Key = "1.6L-2.0(含)", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "225", Key = "2.0L-2.5(含)", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "480", Key = "2.5L-3.0", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "870", Key = "3.0L-4.0", Param = "UsageTax" });
-                List.Add(new ListPickerData(this) { Value = "1320", Key = "4.0以上", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "75", Key = "1.0L(含以下)", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "105", Key = "1.0-1.6L(含)", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "120", Key = "1.6L-2.0(含)", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "225", Key = "2.0L-2.5(含)", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "480", Key = "2.5L-3.0", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "870", Key = "3.0L-4.0", Param = "UsageTax" });
+                List.Add(new ListPickerData(calculation) { Value = "1320", Key = "4.0以上", Param = "UsageTax" });
          
                 return List;
             }
@@ -336,7 +336,8 @@ namespace TorneFen.Phone.Model
 
         /// <summary>
         /// Writes the result both to VISum here and to calculation.VISum; keep both assignments,
-        /// since the car calculation shows its own total.
+        /// since the car calculation shows its own total. Only the shown plan writes the car
+        /// calculation's total, since the price and Ctali setters recalculate all four plans.
         /// </summary>
         public void Calculate()
         {
@@ -358,7 +359,10 @@ namespace TorneFen.Phone.Model
                 dVISum = UserdefinedCalculate();
             }
             VISum = dVISum;
-            calculation.VISum = dVISum;
+            if (IsShow)
+            {
+                calculation.VISum = dVISum;
+            }
 
         }
 
