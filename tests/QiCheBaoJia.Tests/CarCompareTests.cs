@@ -1,0 +1,46 @@
+using System.Linq;
+using CarApi;
+using GalaSoft.MvvmLight.Messaging;
+using QiCheBaoJia.ViewModel;
+using TorneFen.Phone.Model;
+using Xunit;
+
+namespace QiCheBaoJia.Tests
+{
+    /// <summary>
+    /// Compare two cars: the models arrive as the model picker (MasterList FLAG 4 / 5) sends them.
+    /// </summary>
+    [Collection("Isolated")]
+    public class CarCompareTests : AppTest
+    {
+        [Fact]
+        public void ComparesTwoPickedModelsSideBySide()
+        {
+            var phone = StartApp();
+            phone.Do("tap linkCarCompare");
+            Messenger.Default.Send(new CarModel { CarID = "110102", CarName = "1.6L 自动 豪华型", SerialName = "安达A3", Car_YearType = "2014" }, PageView.CarCompareNo1);
+            phone.Do("wait");
+            Messenger.Default.Send(new CarModel { CarID = "120101", CarName = "1.8T 自动 舒适型", SerialName = "北辰S6", Car_YearType = "2014" }, PageView.CarCompareNO2);
+            phone.Do("wait");
+
+            var vm = (CarCompareViewMode)phone.ViewModel;
+            var rows = vm.ParamGroupList.SelectMany(g => g).ToList();
+            Assert.Contains(rows, r => r.Key == "Engine_ExhaustForFloat" && r.Value == "1.6L" && r.Value2 == "1.8T");
+            Assert.All(rows, r => Assert.False(string.IsNullOrEmpty(r.Value) || string.IsNullOrEmpty(r.Value2)));
+            Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=110102"));
+            Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=120101"));
+            Assert.Equal("北辰S6 1.8T 自动 舒适型 2014款", vm.SerialName2);
+
+            // CompareCommand hides identical rows and renames its button; pressed again it shows them all.
+            Assert.Contains("btnCompare: Button 显示相同项", phone.Do("tap btnCompare"));
+            var differing = vm.ParamGroupList.SelectMany(g => g).ToList();
+            Assert.True(differing.Count > 0 && differing.Count < rows.Count && differing.All(r => r.Value != r.Value2));
+            Assert.Contains("btnCompare: Button 隐藏相同项", phone.Do("tap btnCompare"));
+            Assert.Equal(rows.Count, vm.ParamGroupList.SelectMany(g => g).Count());
+
+            phone.Do("tap btnClear1");
+            Assert.All(vm.ParamGroupList.SelectMany(g => g), r => Assert.True(r.Value == "" && r.Value2 != ""));
+            Assert.Equal("添加车型", vm.Note);
+        }
+    }
+}
