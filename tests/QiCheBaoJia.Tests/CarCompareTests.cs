@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using CarApi;
 using GalaSoft.MvvmLight.Messaging;
+using PhoneHost;
 using QiCheBaoJia.ViewModel;
 using TorneFen.Phone.Model;
 using Xunit;
@@ -13,17 +15,23 @@ namespace QiCheBaoJia.Tests
     [Collection("Isolated")]
     public class CarCompareTests : AppTest
     {
+        /// <summary>Lets the web replies arrive, a few waits at most (the machine may be busy).</summary>
+        private static void WaitFor(Phone phone, Func<bool> done)
+        {
+            for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
+        }
+
         [Fact]
         public void ComparesTwoPickedModelsSideBySide()
         {
             var phone = StartApp();
             phone.Do("tap linkCarCompare");
-            Messenger.Default.Send(new CarModel { CarID = "110102", CarName = "1.6L 自动 豪华型", SerialName = "安达A3", Car_YearType = "2014" }, PageView.CarCompareNo1);
-            phone.Do("wait");
-            Messenger.Default.Send(new CarModel { CarID = "120101", CarName = "1.8T 自动 舒适型", SerialName = "北辰S6", Car_YearType = "2014" }, PageView.CarCompareNO2);
-            phone.Do("wait");
-
             var vm = (CarCompareViewMode)phone.ViewModel;
+            Messenger.Default.Send(new CarModel { CarID = "110102", CarName = "1.6L 自动 豪华型", SerialName = "安达A3", Car_YearType = "2014" }, PageView.CarCompareNo1);
+            WaitFor(phone, () => vm.ParamGroupList.Count > 0);
+            Messenger.Default.Send(new CarModel { CarID = "120101", CarName = "1.8T 自动 舒适型", SerialName = "北辰S6", Car_YearType = "2014" }, PageView.CarCompareNO2);
+            WaitFor(phone, () => vm.ParamGroupList.SelectMany(g => g).Any(r => !string.IsNullOrEmpty(r.Value2)));
+
             var rows = vm.ParamGroupList.SelectMany(g => g).ToList();
             Assert.Contains(rows, r => r.Key == "Engine_ExhaustForFloat" && r.Value == "1.6L" && r.Value2 == "1.8T");
             Assert.All(rows, r => Assert.False(string.IsNullOrEmpty(r.Value) || string.IsNullOrEmpty(r.Value2)));
