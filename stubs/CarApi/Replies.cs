@@ -46,7 +46,7 @@ namespace CarApi
             string ext = Path.GetExtension(path).ToLowerInvariant();
             if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif")
                 return new Reply(200, "image/png", Picture.Png(host + path));
-            // The search address is a fixed IP in the app: answered by its path, whatever the host.
+            // The search address: answered by its path, whatever the host.
             if (path == "/sugforapp.php")
                 return Json(Search(Q(r, "k").Trim()));
             if ((host == "api.autoapp.example" || host == "api.app.cyterio.com") && path.StartsWith("/file/") && ext == ".html")

@@ -16,7 +16,7 @@ namespace TorneFen.Phone.Feed
         /// <summary>
         /// 搜索接口
         /// </summary>
-        public static readonly string SearchApi = @"http://203.0.113.10/sugforapp.php?k={0}&en=utf-8";
+        public static readonly string SearchApi = @"http://search.autosite.example/sugforapp.php?k={0}&en=utf-8";
         /// <summary>
         /// 扩展目录
         /// </summary>
