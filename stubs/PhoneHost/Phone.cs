@@ -41,10 +41,21 @@ namespace PhoneHost
             Screen.Take();
             Dispatcher.Current.Clear();
             Dispatcher.Current.BindToCurrentThread();
-            // The app's and library's static state starts anew, as in a new process.
-            foreach (var assembly in new[] { typeof(QiCheBaoJia.App).Assembly, typeof(TorneFen.Phone.AppConfig).Assembly })
-                foreach (var type in assembly.GetTypes())
-                    if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+            // The app's and library's static state starts anew, as in a new process: every static field back
+            // to its default, then each type initializer run again (library first; reflection's
+            // TypeInitializer.Invoke runs one only once, so it is called through a dynamic method).
+            var types = new[] { typeof(TorneFen.Phone.AppConfig).Assembly, typeof(QiCheBaoJia.App).Assembly }
+                .SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
+            foreach (var field in types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+                if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            foreach (var type in types.Where(t => t.TypeInitializer != null))
+            {
+                var rerun = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+                var il = rerun.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                ((Action)rerun.CreateDelegate(typeof(Action)))();
+            }
             var phone = new Phone { App = new QiCheBaoJia.App() };
             PhoneApplicationService.Current.RaiseLaunching();
             phone.Frame.Navigate(new Uri("/" + StartPage(), UriKind.Relative));
