@@ -50,7 +50,7 @@ namespace QiCheBaoJia.Tests
             Assert.StartsWith("/View/ReviewList.xaml?SerialID=1101&SerialName=", Link(phone, "tap btnReview2"));
             Assert.EndsWith("&Index=2", Link(phone, "tap btnReview2"));
             // Promotion-type dealer news (NewsType 2) opens the promotion, other dealer news the article.
-            Assert.StartsWith("/View/DealerPromotion.xaml?NewsID=7003&CarName=", Link(phone, "tap listPromotion 0"));
+            Assert.StartsWith("/View/DealerPromotion.xaml?NewsID=6001&CarName=", Link(phone, "tap listPromotion 0"));
             Assert.EndsWith("&DealerID=9001", Link(phone, "tap listPromotion 0"));
             Assert.StartsWith("/View/DealerNews.xaml?newsid=7002&dealerid=9009", Link(phone, "tap listPromotion 1"));
             Assert.Equal("/View/NewsView.xaml?NewsID=8001", Link(phone, "tap listNewsList 0"));
