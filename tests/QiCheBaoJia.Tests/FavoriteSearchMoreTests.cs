@@ -62,6 +62,15 @@ namespace QiCheBaoJia.Tests
             phone.Do("type txtKeyword 北辰");
             Assert.Equal(3, search.Items.Count);
             Assert.Single(CarApiServer.Requests, r => r.Contains("sugforapp.php"));
+
+            // Opened from the series picker, a pick narrows the main page to that series.
+            phone.Do("back");
+            phone.Do("tap linkSelectSerial");
+            phone.Do("tap linkSearch");
+            phone.Do("type txtKeyword 泰山");
+            phone.Do("tap listResult 0");
+            Assert.Equal("/MainPage.xaml", phone.Frame.CurrentSource.ToString());
+            Assert.Equal(1401, ((MainViewModel)phone.ViewModel).CurrentCarSerial.SerialID);
         }
 
         [Fact]
