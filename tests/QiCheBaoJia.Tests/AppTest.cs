@@ -42,5 +42,11 @@ namespace QiCheBaoJia.Tests
             }
             return Phone.Start();
         }
+
+        /// <summary>Waits as the user would, a few times at most on a busy machine, until the replies have arrived.</summary>
+        protected static void WaitFor(Phone phone, Func<bool> done)
+        {
+            for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
+        }
     }
 }

@@ -15,11 +15,6 @@ namespace QiCheBaoJia.Tests
     [Collection("Isolated")]
     public class CarCompareTests : AppTest
     {
-        /// <summary>Lets the web replies arrive, a few waits at most (the machine may be busy).</summary>
-        private static void WaitFor(Phone phone, Func<bool> done)
-        {
-            for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
-        }
 
         [Fact]
         public void ComparesTwoPickedModelsSideBySide()

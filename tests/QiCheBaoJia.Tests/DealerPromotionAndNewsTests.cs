@@ -14,11 +14,6 @@ namespace QiCheBaoJia.Tests
     [Collection("Isolated")]
     public class DealerPromotionAndNewsTests : AppTest
     {
-        /// <summary>Waits as the user would, longer on a busy machine, until the replies have arrived.</summary>
-        private static void WaitFor(Phone phone, Func<bool> done)
-        {
-            for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
-        }
 
         private static string BrowserHtml(Phone phone)
         {

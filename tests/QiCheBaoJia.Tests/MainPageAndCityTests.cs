@@ -18,11 +18,6 @@ namespace QiCheBaoJia.Tests
             return CarApiServer.Requests.Last(r => r.Contains("dealerpromotionrank.ashx"));
         }
 
-        /// <summary>Lets web replies arrive until done (the first replies of a run can take longer than one wait).</summary>
-        private static void WaitFor(Phone phone, Func<bool> done)
-        {
-            for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
-        }
 
         [Fact]
         public void MainPageShowsCityPromotionsRefreshesAndKeepsTheChosenCity()

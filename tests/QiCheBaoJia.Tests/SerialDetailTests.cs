@@ -61,7 +61,7 @@ namespace QiCheBaoJia.Tests
             phone.Do("wait");
             phone.Do("tap listProvince 12");
             var vm = (SerialDetailViewModel)phone.ViewModel;
-            for (int i = 0; i < 5 && vm.PromotionList.Count == 0; i++) phone.Do("wait");
+            WaitFor(phone, () => vm.PromotionList.Count > 0);
             Assert.Equal(2401, vm.CurrentCity.CityID);
             Assert.Equal(new[] { 7005 }, vm.PromotionList.Select(n => n.NewsID));
         }
@@ -71,7 +71,7 @@ namespace QiCheBaoJia.Tests
         {
             phone.Do(Open);
             var vm = (SerialDetailViewModel)phone.ViewModel;
-            for (int i = 0; i < 5 && vm.ForumList.Count == 0; i++) phone.Do("wait");
+            WaitFor(phone, () => vm.ForumList.Count > 0);
             return vm;
         }
 
