@@ -84,6 +84,8 @@ namespace QiCheBaoJia.Tests
             phone.Do("wait");
             phone.Do("tap listProvince 0");
             Assert.Equal("上海", ((System.Windows.Controls.TextBlock)phone.Find("txtCityName")).Text);
+            // Replies still arriving would be cached after the clear.
+            phone.Do("wait");
             phone.Do("tap btnClearCache");
             Assert.Contains(phone.Shown, s => s.Contains("缓存清理成功"));
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
