@@ -41,7 +41,6 @@ namespace PhoneHost
             System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
             Screen.Take();
             Dispatcher.Current.Clear();
-            Dispatcher.Current.BindToCurrentThread();
             // The app's and library's static state starts anew, as in a new process: every static field back
             // to its default, then each type initializer run again (library first; reflection's
             // TypeInitializer.Invoke runs one only once, so it is called through a dynamic method).

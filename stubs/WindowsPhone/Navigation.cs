@@ -71,7 +71,6 @@ namespace Microsoft.Phone.Controls
 
         public Uri CurrentSource { get; private set; }
         public bool CanGoBack { get { return _backStack.Count > 0; } }
-        public IEnumerable<JournalEntry> BackStack { get { return _backStack.Select(p => new JournalEntry { Source = SourceOf(p) }); } }
         public Page CurrentPage { get { return Content as Page; } }
 
         private readonly Dictionary<Page, Uri> _sources = new Dictionary<Page, Uri>();

@@ -11,10 +11,7 @@ using PhoneStub;
 
 namespace Microsoft.Phone.Controls
 {
-    public class LongListSelector : Selector
-    {
-        public bool IsGroupingEnabled { get { return Get(false); } set { Set(value); } }
-    }
+    public class LongListSelector : Selector { }
 
     public class MultiselectList : Selector
     {
@@ -68,9 +65,7 @@ namespace Microsoft.Phone.Controls
 
     public class PhoneTextBox : TextBox
     {
-        public string Hint { get { return Get<string>(); } set { Set(value); } }
         public event EventHandler ActionIconTapped;
-        public void RaiseActionIconTapped() { if (ActionIconTapped != null) ActionIconTapped(this, EventArgs.Empty); }
     }
 
     /// <summary>

@@ -72,8 +72,6 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<ClosingEventArgs> Closing;
 
         public void RaiseLaunching() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
-        public void RaiseActivated() { if (Activated != null) Activated(this, new ActivatedEventArgs()); }
-        public void RaiseDeactivated() { if (Deactivated != null) Deactivated(this, new DeactivatedEventArgs()); }
         public void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
     }
 }

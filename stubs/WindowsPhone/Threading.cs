@@ -10,7 +10,6 @@ namespace System.Windows.Threading
     {
         private static readonly Dispatcher Instance = new Dispatcher();
         private readonly Queue<Action> _queue = new Queue<Action>();
-        private int _uiThreadId = -1;
 
         public static Dispatcher Current { get { return Instance; } }
 
@@ -24,13 +23,8 @@ namespace System.Windows.Threading
             BeginInvoke(() => method.DynamicInvoke(args));
         }
 
-        public bool CheckAccess() { return _uiThreadId == -1 || _uiThreadId == Environment.CurrentManagedThreadId; }
-
         /// <summary>Stand-in: drops what is queued (the phone stand-in starting the app anew).</summary>
         public void Clear() { lock (_queue) _queue.Clear(); }
-
-        /// <summary>Stand-in: the calling thread becomes the UI thread.</summary>
-        public void BindToCurrentThread() { _uiThreadId = Environment.CurrentManagedThreadId; }
 
         /// <summary>Stand-in: runs what is queued now and what those actions queue; returns how many ran.</summary>
         public int RunPending()
@@ -73,10 +67,9 @@ namespace GalaSoft.MvvmLight.Threading
 {
     public static class DispatcherHelper
     {
-        /// <summary>Stand-in: the thread that initializes it is the UI thread.</summary>
+        /// <summary>Stand-in: the UI thread's dispatcher is the one queue the phone stand-in runs.</summary>
         public static void Initialize()
         {
-            System.Windows.Threading.Dispatcher.Current.BindToCurrentThread();
         }
     }
 }

@@ -52,7 +52,6 @@ namespace System.Windows
 
     public class DependencyProperty
     {
-        private static readonly Dictionary<string, DependencyProperty> Registered = new Dictionary<string, DependencyProperty>();
         public string Name { get; private set; }
         public Type PropertyType { get; private set; }
         public object DefaultValue { get; private set; }
@@ -60,7 +59,6 @@ namespace System.Windows
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
             var dp = new DependencyProperty { Name = name, PropertyType = propertyType, DefaultValue = typeMetadata == null ? null : typeMetadata.DefaultValue };
-            Registered[ownerType.FullName + "." + name] = dp;
             return dp;
         }
     }
@@ -80,8 +78,6 @@ namespace System.Windows
     {
         public Visibility Visibility { get { return Get(Visibility.Visible); } set { Set(value); } }
         public Media.Transform RenderTransform { get { return Get<Media.Transform>(); } set { Set(value); } }
-        public double Opacity { get { return Get(1.0); } set { Set(value); } }
-        public bool IsHitTestVisible { get { return Get(true); } set { Set(value); } }
 
         public event EventHandler<Input.GestureEventArgs> Tap;
         public event RoutedEventHandler GotFocus;
@@ -92,7 +88,6 @@ namespace System.Windows
         public void RaiseTap() { if (Tap != null) Tap(this, new Input.GestureEventArgs()); }
         public void RaiseGotFocus() { if (GotFocus != null) GotFocus(this, new RoutedEventArgs { OriginalSource = this }); }
         public void RaiseLostFocus() { if (LostFocus != null) LostFocus(this, new RoutedEventArgs { OriginalSource = this }); }
-        public void RaiseKeyUp(Input.Key key) { if (KeyUp != null) KeyUp(this, new Input.KeyEventArgs { Key = key }); }
     }
 
     public class FrameworkElement : UIElement
@@ -104,7 +99,6 @@ namespace System.Windows
         public string Name { get { return Get<string>(); } set { Set(value); } }
         public double Height { get { return Get(double.NaN); } set { Set(value); } }
         public double Width { get { return Get(double.NaN); } set { Set(value); } }
-        public object Tag { get { return Get<object>(); } set { Set(value); } }
         public ResourceDictionary Resources { get { return _resources ?? (_resources = new ResourceDictionary()); } set { _resources = value; } }
         private ResourceDictionary _resources;
 
@@ -138,11 +132,6 @@ namespace System.Windows
         public IEnumerable<KeyValuePair<string, object>> NamedElements
         {
             get { return _names ?? new Dictionary<string, object>(); }
-        }
-
-        public FrameworkElement Root
-        {
-            get { var e = this; while (e.Parent != null) e = e.Parent; return e; }
         }
     }
 
