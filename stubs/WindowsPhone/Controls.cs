@@ -18,8 +18,7 @@ namespace System.Windows.Controls
         public UIElementCollection(FrameworkElement owner) { _owner = owner; }
         protected override void InsertItem(int index, UIElement item)
         {
-            var element = item as FrameworkElement;
-            if (element != null) element.Parent = _owner;
+            _owner.Adopt(item);
             base.InsertItem(index, item);
         }
     }
@@ -42,12 +41,7 @@ namespace System.Windows.Controls
         public object Content
         {
             get { return Get<object>(); }
-            set
-            {
-                var element = value as FrameworkElement;
-                if (element != null) element.Parent = this;
-                Set(value);
-            }
+            set { Adopt(value); Set(value); }
         }
     }
 
@@ -56,12 +50,7 @@ namespace System.Windows.Controls
         public UIElement Content
         {
             get { return Get<UIElement>(); }
-            set
-            {
-                var element = value as FrameworkElement;
-                if (element != null) element.Parent = this;
-                Set(value);
-            }
+            set { Adopt(value); Set(value); }
         }
     }
 
@@ -82,7 +71,7 @@ namespace System.Windows.Controls
         public UIElement Child
         {
             get { return Get<UIElement>(); }
-            set { var e = value as FrameworkElement; if (e != null) e.Parent = this; Set(value); }
+            set { Adopt(value); Set(value); }
         }
     }
 
@@ -202,8 +191,7 @@ namespace System.Windows.Controls
         /// <summary>Stand-in: an item written inside the control in XAML.</summary>
         public void AddItem(object item)
         {
-            var element = item as FrameworkElement;
-            if (element != null) element.Parent = this;
+            Adopt(item);
             _items.Add(item);
         }
 

@@ -187,7 +187,7 @@ namespace Microsoft.Phone.Controls
         public IApplicationBar ApplicationBar
         {
             get { return Get<IApplicationBar>(); }
-            set { var bar = value as FrameworkElement; if (bar != null) bar.Parent = this; Set(value); }
+            set { Adopt(value); Set(value); }
         }
 
         protected virtual void OnBackKeyPress(CancelEventArgs e) { }

@@ -30,8 +30,7 @@ namespace Microsoft.Phone.Shell
             public ParentingList(FrameworkElement owner) { _owner = owner; }
             public override int Add(object value)
             {
-                var element = value as FrameworkElement;
-                if (element != null) element.Parent = _owner;
+                _owner.Adopt(value);
                 return base.Add(value);
             }
         }

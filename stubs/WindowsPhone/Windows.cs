@@ -113,6 +113,13 @@ namespace System.Windows
         public void RaiseLayoutUpdated() { if (LayoutUpdated != null) LayoutUpdated(this, EventArgs.Empty); }
         public void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this }); }
 
+        /// <summary>Stand-in: a child element held by this one gets it as its parent.</summary>
+        public void Adopt(object child)
+        {
+            var element = child as FrameworkElement;
+            if (element != null) element.Parent = this;
+        }
+
         /// <summary>Stand-in: names are kept by the outermost element (the page or user control).</summary>
         public void RegisterName(string name, object element)
         {
