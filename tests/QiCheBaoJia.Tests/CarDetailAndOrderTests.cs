@@ -34,6 +34,7 @@ namespace QiCheBaoJia.Tests
 
             phone.Do("tap listDealer 0");
             Assert.Equal("安达A3", ((DealerViewModel)phone.ViewModel).CarName);
+            Assert.Contains("! task: call 400-800-9001 (", phone.Do("tap btnCall"));
             phone.Do("tap btnEnquiry");
             phone.Do("type txtMobile 13800138000");
             phone.Do("tap btnSubmit");
@@ -94,6 +95,28 @@ namespace QiCheBaoJia.Tests
 
             phone.Do("type txtName");
             Assert.Equal(("请填写姓名", "请填写正确的手机号码"), (order.NameError, order.MobileError));
+        }
+
+        [Fact]
+        public void ADealerOpenedFromFavouritesOrdersForItselfAfterAnotherDealersQuote()
+        {
+            var phone = OpenDealer(0);
+            phone.Do("tap btnFavorite");
+            phone.Do("back");
+            phone.Do("tap listDealer 1");
+            phone.Do("back");
+            phone.Do("back");
+            phone.Do("tap linkFavorite");
+            phone.Do("tap listDealer 0");
+            phone.Do("wait");
+            phone.Do("tap btnEnquiry");
+            phone.Do("type txtName 李女士");
+            phone.Do("type txtMobile 13912345678");
+            phone.Do("tap btnSubmit");
+            phone.Do("wait");
+
+            var sent = Assert.Single(CarApiServer.Orders);
+            Assert.Equal(("9001", "201", "0"), (sent["dealerid"], sent["cityid"], sent["carid"]));
         }
     }
 }

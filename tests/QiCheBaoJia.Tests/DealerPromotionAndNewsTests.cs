@@ -52,6 +52,24 @@ namespace QiCheBaoJia.Tests
         }
 
         [Fact]
+        public void PromotionFromASeries_OrdersFromThePromotionsDealer()
+        {
+            var phone = StartApp();
+            phone.Do("open /View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=A3");
+            phone.Do("wait");
+            phone.Do("tap listPromotion 0");
+            phone.Do("wait");
+            phone.Do("tap btnOrder");
+            phone.Do("type txtName 李女士");
+            phone.Do("type txtMobile 13912345678");
+            phone.Do("tap btnSubmit");
+            phone.Do("wait");
+
+            var sent = Assert.Single(CarApiServer.Orders);
+            Assert.Equal(("9001", "201", "0"), (sent["dealerid"], sent["cityid"], sent["carid"]));
+        }
+
+        [Fact]
         public void DealerNews_ShowsArticleInTemplate()
         {
             var phone = StartApp();

@@ -32,6 +32,8 @@ namespace TorneFen.Phone.Model
         [Column]
         public string DealerSaleAddr { get; set; }
 
+        public int CityID { get; set; }
+
         [Column]
         public string CallCenterNumber
         {

@@ -82,7 +82,7 @@ namespace TorneFen.Phone.Model
                     DealerName = DealerName,
                     DealerFullName = DealerFullName,
                     DealerSaleAddr = DealerSaleAddr,
-                    CallCenterNumber = DealerTel,
+                    CityID = CityID,
                     DealerTel = DealerTel,
                     MobileSiteDomain = MobileSiteUrl,
                     DealerWebSite = MobileSiteUrl

@@ -141,6 +141,8 @@ namespace QiCheBaoJia.ViewModel
             // Values from the view are 0 call, 1 order, 2 price enquiry, 3 trade-in; anything else
             // is ignored.
             int type = arguType.AsInt();
+            // Without a quote from this visit the order goes to the dealer on the screen.
+            var priceInfo = PriceInfo ?? new DealerPrice { DealerID = DealerInfo.DealerID, DealerName = DealerInfo.DealerName, CityID = DealerInfo.CityID, CarID = CarID };
             switch (type)
             {
                 case 0:                
@@ -149,16 +151,14 @@ namespace QiCheBaoJia.ViewModel
                 case 1:                    
                 case 2:                    
                     //前往预约下单或价格查询
-                    DealerEnquiryOrder order = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerEnquiryOrder>(PriceInfo, CarName, type);
+                    DealerEnquiryOrder order = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerEnquiryOrder>(priceInfo, CarName, type);
                     PageParameter = order;
                     Navigate(PageView.DealerEnquiryOrder.AsUri());
                     break;
                 case 3:
                     //前往置换下单
-                    DealerSwapOrder swapOrder = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerSwapOrder>(PriceInfo, CarName, 6);
-                    // PriceInfo is set only when a DealerPrice was passed in, so types 1 to 3 rely
-                    // on that parameter.
-                    swapOrder.CarPrice = PriceInfo.CarVendorPrice;
+                    DealerSwapOrder swapOrder = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerSwapOrder>(priceInfo, CarName, 6);
+                    swapOrder.CarPrice = priceInfo.CarVendorPrice;
                     PageParameter = swapOrder;
                     Navigate(PageView.DealerSwapOrder.AsUri());
                     break;
@@ -203,6 +203,10 @@ namespace QiCheBaoJia.ViewModel
                 DealerInfo = PriceInfo.AsDealerDetail();
                 IsLoading = false;
                 PageParameter = null;
+            }
+            else if (e.NavigationMode == NavigationMode.New)
+            {
+                PriceInfo = null;
             }
 
             var dealerID = queryString.Get(Fields.DealerID).AsInt();

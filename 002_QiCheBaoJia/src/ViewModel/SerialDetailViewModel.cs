@@ -543,10 +543,11 @@ namespace QiCheBaoJia.ViewModel
             //reset.
             listbox.SelectedIndex = -1;
 
-            // Promotion-type news opens the promotion page, with the car type fixed to "0". All
-            // other dealer news opens the general dealer news page.
+            // Promotion-type news opens the promotion page with its dealer, the car type fixed to
+            // "0". All other dealer news opens the general dealer news page.
             if (_dealerService.PromotionNewsType.Contains(news.NewsType))
             {
+                PageParameter = new TorneFen.Phone.Model.DealerPromotion { DealerID = news.DealerID, DealerName = news.DealerName, CityID = news.CityID };
                 Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, new object[] { Fields.NewsID, news.NewsID, Fields.CarName, news.Title, Fields.CarTypeID, "0", Fields.DealerID, news.DealerID }));
                 return;
             }
