@@ -46,6 +46,13 @@ namespace QiCheBaoJia.Tests
 
             phone.Do("tap toast");
             Assert.Contains("task: photo chooser", phone.Shown);
+
+            // The same photo opens again after back, and a second album of the series opens at its own page.
+            phone.Do("back");
+            Assert.Contains("== /View/PhotoView.xaml?ID=2  (", phone.Do("tap listPhoto 2"));
+            phone.Do("back");
+            phone.Do("back");
+            Assert.Contains("pivotList: Pivot, 5 items, selected 2", phone.Do("tap listPhoto 2"));
         }
     }
 }

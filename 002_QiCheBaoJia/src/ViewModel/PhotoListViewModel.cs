@@ -72,15 +72,16 @@ namespace QiCheBaoJia.ViewModel
             SerialName = queryString.Get(Fields.SerialName);
             int serialID = queryString.Get(Fields.SerialID).AsInt();
             // Returning to the same series keeps the loaded albums and the paging state instead of
-            // reloading them.
-            if (serialID == SerialID)
-                return;
-            SerialID = serialID;
-            InitialData();
-            InitialAlbumList();
-            Initial();
+            // reloading them; a new navigation still selects the album asked for.
+            if (serialID != SerialID)
+            {
+                SerialID = serialID;
+                InitialData();
+                InitialAlbumList();
+                Initial();
+            }
             int groupID = queryString.Get(Fields.PhotoGroupID).AsInt();
-            if (groupID > 0)
+            if (groupID > 0 && e.NavigationMode == System.Windows.Navigation.NavigationMode.New)
             {
                 SelectPivotList(groupID);
             }
@@ -126,12 +127,16 @@ namespace QiCheBaoJia.ViewModel
 
         private void SelectedPhoto(object item)
         {
-            if (CurrentSender == null || !(CurrentSender is Pivot))
+            var list = item.AsListBox();
+            if (CurrentSender == null || !(CurrentSender is Pivot) || list == null)
             {
                 return;
             }
             var sender = CurrentSender as Pivot;
             int index = sender.SelectedIndex;
+            // The selection is cleared so tapping the same photo again raises a new selection.
+            item = list.SelectedItem;
+            list.SelectedItem = null;
             SelectedPhoto(item, index);
         }
 
