@@ -17,7 +17,7 @@ namespace QiCheBaoJia.Tests
         public void CalculatesCashAndLoanForATypedPriceAndTakesAPickedModel()
         {
             var phone = StartApp();
-            phone.Do("tap linkCarCalculation");
+            Assert.Contains("txtMonthPay2: TextBlock (collapsed)", phone.Do("tap linkCarCalculation"));
             phone.Do("type txtPriceQuan 150000");
             Assert.Contains("txtSumPrice: TextBlock \"16.78万\"", phone.Do("tap btnCalculate"));
             var screen = phone.Do("tap btnCalculate2");

@@ -33,6 +33,7 @@ namespace QiCheBaoJia.Tests
             Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=110102"));
             Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=120101"));
             Assert.Equal("北辰S6 1.8T 自动 舒适型 2014款", vm.SerialName2);
+            Assert.Matches("linkCar1: HyperlinkButton 安达A3 1.6L .*\\s+linkCar2: HyperlinkButton 北辰S6 1.8T ", phone.Do("show"));
 
             // CompareCommand hides identical rows and renames its button; pressed again it shows them all.
             Assert.Contains("btnCompare: Button 显示相同项", phone.Do("tap btnCompare"));

@@ -36,7 +36,7 @@ namespace QiCheBaoJia.Tests
             Assert.Equal("安达A3", ((DealerViewModel)phone.ViewModel).CarName);
             phone.Do("tap btnEnquiry");
             phone.Do("type txtMobile 13800138000");
-            phone.Do("tap btnSubmit");
+            Assert.Contains("txtNameError: TextBlock \"请填写姓名\"", phone.Do("tap btnSubmit"));
             var order = (DealerOrderViewModel)phone.ViewModel;
             Assert.Equal("请填写姓名", order.NameError);
             Assert.Empty(CarApiServer.Orders);

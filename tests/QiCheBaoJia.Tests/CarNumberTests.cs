@@ -25,7 +25,7 @@ namespace QiCheBaoJia.Tests
             phone.Do("appbar 0");
             phone.Do("type txtNumber 100100000000");
             phone.Do("type txtName 张明");
-            phone.Do("tap btnAdd");
+            Assert.Contains("txtLotteryIDError: TextBlock \"请添加13位数字申请号码\"", phone.Do("tap btnAdd"));
             Assert.Equal("请添加13位数字申请号码", ((CarNumberAddViewModel)phone.ViewModel).LotteryIDError);
             Assert.StartsWith("/View/CarNumberAdd.xaml?CityID=201", phone.Frame.CurrentSource.OriginalString);
 
