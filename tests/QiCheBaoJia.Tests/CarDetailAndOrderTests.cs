@@ -37,7 +37,7 @@ namespace QiCheBaoJia.Tests
             Assert.Contains("! task: call 400-800-9001 (", phone.Do("tap btnCall"));
             phone.Do("tap btnEnquiry");
             phone.Do("type txtMobile 13800138000");
-            phone.Do("tap btnSubmit");
+            Assert.Contains("txtNameError: TextBlock \"请填写姓名\"", phone.Do("tap btnSubmit"));
             var order = (DealerOrderViewModel)phone.ViewModel;
             Assert.Equal("请填写姓名", order.NameError);
             Assert.Empty(CarApiServer.Orders);
