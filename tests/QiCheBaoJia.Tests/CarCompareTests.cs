@@ -20,7 +20,7 @@ namespace QiCheBaoJia.Tests
         public void ComparesTwoPickedModelsSideBySide()
         {
             var phone = StartApp();
-            phone.Do("tap linkCarCompare");
+            Assert.Contains("linkCar2: HyperlinkButton 添加车型", phone.Do("tap linkCarCompare"));
             var vm = (CarCompareViewMode)phone.ViewModel;
             Messenger.Default.Send(new CarModel { CarID = "110102", CarName = "1.6L 自动 豪华型", SerialName = "安达A3", Car_YearType = "2014" }, PageView.CarCompareNo1);
             WaitFor(phone, () => vm.ParamGroupList.Count > 0);
