@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using CarApi;
 using PhoneHost;
+using Xunit;
 
 namespace QiCheBaoJia.Tests
 {
@@ -47,6 +49,16 @@ namespace QiCheBaoJia.Tests
         protected static void WaitFor(Phone phone, Func<bool> done)
         {
             for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
+        }
+
+        /// <summary>Fills the open enquiry form, submits it and returns the one order CarApi received.</summary>
+        protected static Dictionary<string, string> SubmitEnquiry(Phone phone)
+        {
+            phone.Do("type txtName 李女士");
+            phone.Do("type txtMobile 13912345678");
+            phone.Do("tap btnSubmit");
+            phone.Do("wait");
+            return Assert.Single(CarApiServer.Orders);
         }
     }
 }

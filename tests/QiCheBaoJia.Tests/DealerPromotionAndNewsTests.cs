@@ -60,12 +60,8 @@ namespace QiCheBaoJia.Tests
             phone.Do("tap listPromotion 0");
             phone.Do("wait");
             phone.Do("tap btnOrder");
-            phone.Do("type txtName 李女士");
-            phone.Do("type txtMobile 13912345678");
-            phone.Do("tap btnSubmit");
-            phone.Do("wait");
 
-            var sent = Assert.Single(CarApiServer.Orders);
+            var sent = SubmitEnquiry(phone);
             Assert.Equal(("9001", "201", "0"), (sent["dealerid"], sent["cityid"], sent["carid"]));
         }
 
