@@ -25,7 +25,6 @@ namespace System.Windows.Data
         public BindingMode Mode { get; set; }
         public IValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
-        public object TargetNullValue { get; set; }
         /// <summary>Stand-in: the property this binding is set on (a DataContext binding reads the parent's DataContext).</summary>
         public string TargetProperty { get; set; }
 
@@ -61,7 +60,7 @@ namespace System.Windows.Data
                     value = list != null && index < list.Count ? list[index] : null;
                 }
             }
-            return (Converter == null ? value : Converter.Convert(value, typeof(object), ConverterParameter, CultureInfo.CurrentCulture)) ?? TargetNullValue;
+            return Converter == null ? value : Converter.Convert(value, typeof(object), ConverterParameter, CultureInfo.CurrentCulture);
         }
 
         public void SetValue(DependencyObject target, object value)

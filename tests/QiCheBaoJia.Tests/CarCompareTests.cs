@@ -33,7 +33,7 @@ namespace QiCheBaoJia.Tests
             Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=110102"));
             Assert.Contains(CarApiServer.Requests, u => u.Contains("param.ashx") && u.Contains("carid=120101"));
             Assert.Equal("北辰S6 1.8T 自动 舒适型 2014款", vm.SerialName2);
-            Assert.Matches("linkCar1: HyperlinkButton 安达A3 1.6L .*\\s+linkCar2: HyperlinkButton 北辰S6 1.8T ", phone.Do("show"));
+            Assert.Matches("txtCar1: TextBlock \"安达A3 1.6L .*\\s+linkCar2: HyperlinkButton\\s.*\\s+txtCar2: TextBlock \"北辰S6 1.8T ", phone.Do("show"));
 
             // CompareCommand hides identical rows and renames its button; pressed again it shows them all.
             Assert.Contains("btnCompare: Button 显示相同项", phone.Do("tap btnCompare"));
@@ -42,9 +42,9 @@ namespace QiCheBaoJia.Tests
             Assert.Contains("btnCompare: Button 隐藏相同项", phone.Do("tap btnCompare"));
             Assert.Equal(rows.Count, vm.ParamGroupList.SelectMany(g => g).Count());
 
-            phone.Do("tap btnClear1");
+            var cleared = phone.Do("tap btnClear1");
             Assert.All(vm.ParamGroupList.SelectMany(g => g), r => Assert.True(r.Value == "" && r.Value2 != ""));
-            Assert.Equal("添加车型", vm.Note);
+            Assert.Matches("linkCar1: HyperlinkButton 添加车型 .*\\s+txtCar1: TextBlock \\(collapsed\\) \"安达A3", cleared);
         }
     }
 }
