@@ -57,7 +57,7 @@ namespace TorneFen.Phone
             var carSerial = new CarSerial();
             try
             {
-                carSerial = AppData.GetFile<CarSerial>(carSerial.GetType().Name);
+                carSerial = AppData.GetFile<CarSerial>(carSerial.GetType().Name) ?? new CarSerial();
             }
             catch (Exception)
             {

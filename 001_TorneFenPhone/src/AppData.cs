@@ -182,7 +182,7 @@ namespace TorneFen.Phone
             {
                 // Removes the whole isolated store, cache, settings file and database included.
                 isoFile.Remove();
-
+                _isExistDataCache = _isExistImageCache = false;
             }
         }
 

@@ -169,7 +169,8 @@ namespace TorneFen.Phone
         {
             if (inputValue != null && !string.IsNullOrEmpty(inputValue.ToString()))
             {
-                int.TryParse(inputValue.ToString().Trim(), out defaultValue);
+                int value;
+                if (int.TryParse(inputValue.ToString().Trim(), out value)) defaultValue = value;
             }
             return defaultValue;
         }

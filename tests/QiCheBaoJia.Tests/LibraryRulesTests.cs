@@ -187,6 +187,24 @@ namespace QiCheBaoJia.Tests
             AppData.AddList("rules-empty", new List<City>());
             Assert.Null(AppData.GetList<City>("rules-empty"));
             Assert.Null(AppData.GetFile<City>("rules-missing"));
+            Assert.NotNull(AppConfig.DefaultCarSerial); // none saved yet
+        }
+
+        [Fact]
+        public void SavesWorkAfterTheStoreIsCleared()
+        {
+            AppData.AddFile("rules-before", new City() { CityID = 1 });
+            AppData.ClearLocalFile();
+            AppData.AddFile("rules-after", new City() { CityID = 2 });
+            Assert.Equal(2, AppData.GetFile<City>("rules-after").CityID);
+            DataStore.InitialDB();
+        }
+
+        [Fact]
+        public void AsIntKeepsTheDefaultForText()
+        {
+            Assert.Equal(7, "abc".AsInt(7));
+            Assert.Equal(12, " 12 ".AsInt(7));
         }
 
         /// <summary>
