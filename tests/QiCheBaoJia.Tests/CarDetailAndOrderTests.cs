@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using CarApi;
 using PhoneHost;
@@ -50,6 +52,19 @@ namespace QiCheBaoJia.Tests
             Assert.True(sent.ContainsKey("sign"));
             Assert.Contains("询价成功，请等待商家回复！", screen);
             Assert.StartsWith("/View/DealerView.xaml", phone.Frame.CurrentSource.OriginalString);
+        }
+
+        [Fact]
+        public void ParametersWithANullValueAreSkipped()
+        {
+            var seats = new CarParamItem { Key = "Body_Seats", Units = "个" };
+            var volume = new CarParamItem { Key = "Oil_Volume", Units = "L" };
+            var service = new TorneFen.Phone.DataService.CarParamListService(110101, false)
+            {
+                ExtendData = new List<CarParamGroup> { new CarParamGroup { Name = "车身", Fields = new ObservableCollection<CarParamItem> { seats, volume } } }
+            };
+            var list = service.ConvertData("[{\"Body_Seats\":null,\"Oil_Volume\":55,\"CarColorList\":null}]");
+            Assert.Equal("55L", Assert.Single(list).Value);
         }
 
         [Fact]

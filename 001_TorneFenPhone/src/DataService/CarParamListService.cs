@@ -177,7 +177,7 @@ namespace TorneFen.Phone.DataService
             // The first color's Url is used as the item's display value.
             if (ParamList.ContainsKey("CarColorList"))
             {
-                List<CarOutColor> colorList = JsonHelper.DeserializeList<CarOutColor>(ParamList["CarColorList"].ToString());
+                List<CarOutColor> colorList = JsonHelper.DeserializeList<CarOutColor>(GetParamValue("CarColorList"));
                 if (colorList != null && colorList.Count > 0)
                 {
                     CarParamItem colors = new CarParamItem() { GroupName = "车身颜色", Value = colorList[0].Url, ColorList = new ObservableCollection<CarOutColor>() };
@@ -202,7 +202,7 @@ namespace TorneFen.Phone.DataService
             }
             else
             {
-                return ParamList[key].ToString();
+                return (ParamList[key] ?? string.Empty).ToString();
             }
         }
     }
