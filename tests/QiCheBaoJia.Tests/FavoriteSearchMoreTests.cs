@@ -74,6 +74,18 @@ namespace QiCheBaoJia.Tests
         }
 
         [Fact]
+        public void KeywordWithAnAmpersandReachesTheSearchWhole()
+        {
+            var phone = StartApp();
+            phone.Do("tap linkSearch");
+            phone.Do("type txtKeyword S6&E1");
+            phone.Do("wait");
+            var target = new System.Uri(CarApiServer.Requests.Single(r => r.Contains("sugforapp.php")));
+            Assert.Equal("S6&E1", System.Web.HttpUtility.ParseQueryString(target.Query)["k"]);
+            Assert.Empty(((SearchViewModel)phone.ViewModel).Items);
+        }
+
+        [Fact]
         public void SmallPictureSurvivesRestartAndClearingCacheKeepsCity()
         {
             var phone = StartApp();

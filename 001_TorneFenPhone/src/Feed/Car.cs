@@ -115,9 +115,7 @@ namespace TorneFen.Phone.Feed
         /// <returns></returns>
         public static WebUrl SearchSerial(string keyword)
         {
-            // keyword goes into the format unencoded, so characters such as & or spaces reach the
-            // address raw.
-            return new WebUrl(string.Format(Config.SearchApi, keyword));
+            return new WebUrl(string.Format(Config.SearchApi, HttpUtility.UrlEncode(keyword)));
         }
 
         /// <summary>
