@@ -140,7 +140,7 @@ namespace TorneFen.Phone
 
         public static bool IsWiFiNetwork()
         {
-            return DeviceNetworkInformation.IsWiFiEnabled;
+            return NetworkInterface.NetworkInterfaceType == NetworkInterfaceType.Wireless80211;
         }
 
         #endregion
