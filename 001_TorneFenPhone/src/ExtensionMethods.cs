@@ -51,8 +51,8 @@ namespace TorneFen.Phone
             // Null and empty strings come back unchanged; bad base64 throws.
             if(string.IsNullOrEmpty(encodeString)) return encodeString;
             var bytes = Convert.FromBase64String(encodeString);
-            // Removes every 0x3F byte before decoding; after a removal the loop index still
-            // advances, so a byte that follows a removed one is not checked.
+            // Removes every 0x3F byte before decoding; after a removal the same index is checked
+            // again, since the next byte has moved into it.
             for (var i = 0; i < bytes.Length; i++)
             {
                 if (bytes[i] == 0x3F)
@@ -64,6 +64,7 @@ namespace TorneFen.Phone
                             bytes[j] = bytes[j + 1];
                         }
                         Array.Resize(ref bytes, bytes.Length - 1);
+                        i--;
                     }
                     else
                     {

@@ -65,8 +65,7 @@ namespace QiCheBaoJia.Tests
             Assert.EndsWith("dealerpromotionrank.ashx?op=list&authcode=YOUR_PROMOTION_AUTH_CODE&sourceid=28&cityid=201&ordertype=1&skip=1",
                 Dealer.PromotionList(201).BaseUrl);
             Assert.EndsWith("&cityid=201&ordertype=1&skip=1&serialid=7&pageindex=2&pagesize=10", Dealer.PromotionList(201, 7, 1, 1, 2, 10).BaseUrl);
-            // The skip argument is always sent as 1.
-            Assert.Equal(Api + "dealerinfolist.ashx?carid=2&cityid=1&skip=1&pageindex=1&pagesize=100", Dealer.PriceList(1, 2, 5).BaseUrl);
+            Assert.Equal(Api + "dealerinfolist.ashx?carid=2&cityid=1&skip=5&pageindex=1&pagesize=100", Dealer.PriceList(1, 2, 5).BaseUrl);
         }
 
         [Fact]

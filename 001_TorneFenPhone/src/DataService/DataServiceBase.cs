@@ -119,6 +119,7 @@ namespace TorneFen.Phone.DataService
         }
         protected virtual void RequestEndCallback(string responseContent)
         {
+            IsCacheData = false;
             try
             {
                 List<TEntity> dataResult = ConvertData(responseContent);

@@ -65,7 +65,7 @@ namespace TorneFen.Phone.DataService
             UpdateAction(responseContent);
 
             // Empty content is never cached, so a bad reply does not replace a good cache file.
-            if (!LocalCache || string.IsNullOrEmpty(responseContent))
+            if (!LocalCache || string.IsNullOrEmpty(responseContent) || responseContent.Length < 7)
                 return;
 
             var newsTemplate = new NewsTemplate()

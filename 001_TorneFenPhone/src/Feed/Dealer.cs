@@ -121,12 +121,10 @@ namespace TorneFen.Phone.Feed
         public static WebUrl PriceList(int cityID, int carID, int skip = 1, int pageIndex = 1, int pageSize = 100)
         {
 
-            // The skip argument is ignored: the request always sends Skip=1 whatever the caller
-            // passes.
             string url = Config.JoinUrlQuery("dealerinfolist.ashx",
                 Fields.CarID.EQ(carID),
                 Fields.CityID.EQ(cityID),
-                Fields.Skip.EQ(1),
+                Fields.Skip.EQ(skip),
                 Fields.PageIndex.EQ(pageIndex),
                 Fields.PageSize.EQ(pageSize)
             );

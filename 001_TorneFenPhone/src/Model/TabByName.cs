@@ -51,7 +51,7 @@ namespace TorneFen.Phone.Model
             }
             foreach (var tab in AllTabs)
             {
-                var key = GetTabEntityKey(tab).ToUpper();
+                var key = (GetTabEntityKey(tab) ?? string.Empty).ToUpper();
                 if (!string.IsNullOrEmpty(key) && accessor.ContainsKey(key))
                 {
                     accessor[key].Add(tab);
