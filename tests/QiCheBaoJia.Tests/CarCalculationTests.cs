@@ -29,6 +29,18 @@ namespace QiCheBaoJia.Tests
             screen = phone.Do("show");
             Assert.Contains("linkSelectCar: HyperlinkButton 安达A3 1.6L 自动 豪华型 2014款", screen);
             Assert.Contains("txtPriceQuan: NumericTextBox \"131800\"", screen);
+
+            // A model without a price in 万 takes its lowest price, not the earlier model's.
+            Messenger.Default.Send(new CarModel { CarID = "120302", CarName = "长续航版", SerialName = "北辰E1", Car_YearType = "2014", CarReferPrice = "暂无", MinPrice = 8.98 }, PageView.CarCalculation);
+            Assert.Contains("txtPriceQuan: NumericTextBox \"89800\"", phone.Do("show"));
+        }
+
+        [Fact]
+        public void PriceBoxKeepsAZeroTypedAfterThePoint()
+        {
+            var box = new QiCheBaoJia.Control.NumericTextBox();
+            box.Text = "1.0";
+            Assert.Equal("1.0", box.Text);
         }
 
         /// <summary>A price of 150000 with 950 compulsory insurance and its four plans; none shown yet.</summary>

@@ -51,7 +51,8 @@ namespace QiCheBaoJia.Control
                 {
                     textbox.Text = Dec.ToString() + ".";
                 }
-                else
+                // A number with a point is left as typed, so "1.0" can be typed on the way to "1.05".
+                else if (!textbox.Text.Contains("."))
                 {
                     textbox.Text = Dec.ToString();
                 }

@@ -365,7 +365,8 @@ namespace QiCheBaoJia.ViewModel
             Calculation.CarFullName = newModel.GetCarFullName();
             // Prices quoted in 万 are ten-thousands of yuan. For example, "12.5万" becomes 12.5 ×
             // 10000 = 125000. A price without 万, or one that fails to parse, leaves CarPrice
-            // unchanged here.
+            // at 0 here, so an earlier car's price is not kept.
+            CarPrice = 0;
             if (newModel.CarReferPrice.Contains("万"))
             {
                 double number;
@@ -376,7 +377,7 @@ namespace QiCheBaoJia.ViewModel
             }
 
             // MinPrice is also in ten-thousands. For example, 8.98 becomes 89800. This is used
-            // only when no usable price is held yet.
+            // only when the reference price gave no usable price.
             if (CarPrice < 1)
             {
                 CarPrice = newModel.MinPrice * 10000;
