@@ -46,6 +46,16 @@ namespace QiCheBaoJia.Tests
 
             phone.Do("tap toast");
             Assert.Contains("task: photo chooser", phone.Shown);
+            // Back from the picker (another page stands in for it, as the stand-in's task stays on the page) the gallery is kept.
+            phone.Do("open /View/About.xaml");
+            Assert.Contains("app bar: [0] 保存", phone.Do("back"));
+
+            // Swiping back from the first slot wraps to the photo before it, and forward again returns to this photo.
+            var pivot = (Pivot)phone.Find("pivotList");
+            phone.Do("tap pivotList 6");
+            Assert.Equal("2/25", ((PhotoList)pivot.Items[6]).Name);
+            phone.Do("tap pivotList 0");
+            Assert.Equal("3/25", ((PhotoList)pivot.Items[0]).Name);
 
             // The same photo opens again after back, and a second album of the series opens at its own page.
             phone.Do("back");

@@ -114,6 +114,9 @@ namespace QiCheBaoJia.View
         {
             base.OnNavigatedTo(e);
             App.OnPageStart(PageView.PhotoView);
+            // Coming back (e.g. from the photo picker) keeps the gallery already built, since
+            // DefaultData was cleared on leaving.
+            if (e.NavigationMode == NavigationMode.Back) return;
             InitialPhotoList(DefaultData);
             // The list is built before the index is read, because BindPhotoList uses both.
             PhotoIndex = NavigationContext.QueryString.Get(Fields.ID).AsInt();
@@ -210,9 +213,10 @@ namespace QiCheBaoJia.View
                 {
                     proBar.Visibility = Visibility.Visible;
                     // Going forward past the last slot moves the start on by one photo before the
-                    // window is refilled.
+                    // window is refilled. Going back, the last slot then holds the current photo.
                     PhotoIndex += isRight ? 1 : 0;
                     BindPhotoList(isRight);
+                    if (!isRight) PhotoIndex = Items[index].ImageIndex;
                 }
                 else
                 {
