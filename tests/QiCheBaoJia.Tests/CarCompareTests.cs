@@ -45,6 +45,12 @@ namespace QiCheBaoJia.Tests
             var cleared = phone.Do("tap btnClear1");
             Assert.All(vm.ParamGroupList.SelectMany(g => g), r => Assert.True(r.Value == "" && r.Value2 != ""));
             Assert.Matches("linkCar1: HyperlinkButton 添加车型 .*\\s+txtCar1: TextBlock \\(collapsed\\) \"安达A3", cleared);
+
+            // A car picked for each slot before either load has finished: each slot gets its own car's values.
+            Messenger.Default.Send(new CarModel { CarID = "110103", CarName = "1.8T 自动 运动型", SerialName = "安达A3", Car_YearType = "2014" }, PageView.CarCompareNo1);
+            Messenger.Default.Send(new CarModel { CarID = "120102", CarName = "2.0T 自动 尊贵型", SerialName = "北辰S6", Car_YearType = "2014" }, PageView.CarCompareNO2);
+            WaitFor(phone, () => vm.ParamGroupList.SelectMany(g => g).Any(r => r.Value == "1.8T"));
+            Assert.Contains(vm.ParamGroupList.SelectMany(g => g), r => r.Key == "Engine_ExhaustForFloat" && r.Value == "1.8T" && r.Value2 == "2.0T");
         }
     }
 }

@@ -131,6 +131,8 @@ namespace QiCheBaoJia.ViewModel
                 {
 
                     ParamIsEmpty = list.IsEmpty();
+                    // status is reset to 0 here, so a later show-all leaves both values intact.
+                    status = 0;
 
                     if (ParamIsEmpty)
                     {
@@ -144,8 +146,6 @@ namespace QiCheBaoJia.ViewModel
                     {
                         ParamGroupList.Add(item);
                     }
-                    // status is reset to 0 here, so a later show-all leaves both values intact.
-                    status = 0;
                 });
             }
             else
@@ -555,8 +555,8 @@ namespace QiCheBaoJia.ViewModel
             // CarID must be set before InitialCarParam, because the list service is built from it.
             // Int32.Parse throws on a non-numeric CarID.
             this.CarID = Int32.Parse(obj.CarID);
-            // This is read later in FillupCarParamList to decide whether the values go into Value
-            // or Value2.
+            // InitialCarParam keeps this with the load, so FillupCarParamList knows whether the
+            // values go into Value or Value2.
             IsCarModeNo1 = false;
             this.InitialCarParam();
             // After a new load the list is unfiltered, so the next press hides identical rows.
@@ -595,8 +595,8 @@ namespace QiCheBaoJia.ViewModel
                 ParamGroupListClear = true;
             }
             this.CarModelNo1 = obj;
-            // IsCarModeNo1 is read later, when FillupCarParamList runs. It must therefore hold
-            // this slot until the load finishes.
+            // IsCarModeNo1 is kept with the load that InitialCarParam starts, so FillupCarParamList
+            // fills this slot even if the other slot is picked before the load finishes.
             IsCarModeNo1 = true;
             this.CarID = Int32.Parse(obj.CarID);
             InitialCarParam();
@@ -648,34 +648,36 @@ namespace QiCheBaoJia.ViewModel
                 ParamGroupList.Clear();
             }
             // Loading has two stages: the parameter groups first, then the car's values for those
-            // groups in FillupCarParamGroup.
+            // groups in FillupCarParamGroup. The car, slot and merge flag of this load go with it,
+            // so a car picked for the other slot meanwhile does not change them.
+            int carID = CarID;
+            bool isCarModeNo1 = IsCarModeNo1, paramGroupListClear = ParamGroupListClear;
             _groupService = new CarParamGroupServcie()
             {
-                UpdateDataAction = FillupCarParamGroup,
+                UpdateDataAction = group => FillupCarParamGroup(group, carID, isCarModeNo1, paramGroupListClear),
                 UpdateErrorAction = FillupCarParamFailed,
             };
             ParamIsLoading = true;
             _groupService.LoadData();
-            // The loading flag is cleared as soon as LoadData returns, not when the data arrives.
-            ParamIsLoading = false;
         }
 
-        private void FillupCarParamGroup(List<CarParamGroup> group)
+        private void FillupCarParamGroup(List<CarParamGroup> group, int carID, bool isCarModeNo1, bool paramGroupListClear)
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
                 ParamIsEmpty = group.IsEmpty();
                 if (ParamIsEmpty)
                 {
+                    ParamIsLoading = false;
                     return;
                 }
 
                 // The groups from the first stage are passed on as ExtendData to the value
                 // request. IsCarCompare marks this as a compare request.
-                var _service = new CarParamListService(CarID, false)
+                var _service = new CarParamListService(carID, false)
                 {
                     IsCarCompare=true,
-                    UpdateDataAction = FillupCarParamList,
+                    UpdateDataAction = list => FillupCarParamList(list, isCarModeNo1, paramGroupListClear),
                     UpdateErrorAction = FillupCarParamFailed,
                     ExtendData = group,
                 };
@@ -698,10 +700,11 @@ namespace QiCheBaoJia.ViewModel
         /// Fills in the loaded values. A fresh load adds whole groups. A merge writes into the
         /// matching existing rows.
         /// </summary>
-        private void FillupCarParamList(List<CarParamItem> list)
+        private void FillupCarParamList(List<CarParamItem> list, bool isCarModeNo1, bool paramGroupListClear)
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
+                ParamIsLoading = false;
                 ParamIsEmpty = list.IsEmpty();
 
                 if (ParamIsEmpty)
@@ -713,11 +716,11 @@ namespace QiCheBaoJia.ViewModel
                                  .Select(c => new GroupList<CarParamItem>(c));
                 foreach (var item in groups)
                 {
-                    if (ParamGroupListClear)
+                    if (paramGroupListClear)
                     {
                         // The service always returns values in Value. When only slot 2 is loaded,
                         // they are moved to Value2 so slot 1 stays blank.
-                        if (!IsCarModeNo1)
+                        if (!isCarModeNo1)
                         {
                             foreach (var c in item)
                             {
@@ -743,7 +746,7 @@ namespace QiCheBaoJia.ViewModel
                                 {
                                     if (li.Key == c.Key)
                                     {
-                                        if (IsCarModeNo1)
+                                        if (isCarModeNo1)
                                         {
                                             li.Value = c.Value;
                                         }
