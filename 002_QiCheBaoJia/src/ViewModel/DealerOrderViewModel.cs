@@ -165,10 +165,9 @@ namespace QiCheBaoJia.ViewModel
             if (order == null)
                 return true;
 
-            // The pattern is not anchored, so any text containing 13/14/15/18 followed by nine
-            // digits passes, including longer strings. A null UserMobile makes Regex.IsMatch
-            // throw, so factory-built orders start it as string.Empty.
-            MobileError = Regex.IsMatch(order.UserMobile, @"(13|14|15|18)\d{9}") ? string.Empty : "请填写正确的手机号码";
+            // The whole text must be 13/14/15/18 followed by nine digits. A null UserMobile makes
+            // Regex.IsMatch throw, so factory-built orders start it as string.Empty.
+            MobileError = Regex.IsMatch(order.UserMobile, @"^(13|14|15|18)\d{9}$") ? string.Empty : "请填写正确的手机号码";
             NameError = string.IsNullOrEmpty(order.Username) ? "请填写姓名" : string.Empty;
             return (!string.IsNullOrEmpty(NameError) || !string.IsNullOrEmpty(MobileError));
         }
