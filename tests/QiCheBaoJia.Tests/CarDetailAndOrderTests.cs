@@ -31,6 +31,7 @@ namespace QiCheBaoJia.Tests
             Assert.Equal(new[] { 9001, 9009 }, detail.DealerList.Select(d => d.DealerID));
             Assert.Contains(CarApiServer.Requests, r => r.Contains("dealerinfolist.ashx") && r.Contains("cityid=201") && r.Contains("carid=110101"));
             Assert.Contains(detail.ParamGroupList, g => g.Any(p => p.GroupName == "车身颜色" && p.ColorList.Count == 3));
+            Assert.False(detail.ParamIsLoading);
 
             phone.Do("tap listDealer 0");
             Assert.Equal("安达A3", ((DealerViewModel)phone.ViewModel).CarName);

@@ -161,6 +161,8 @@ namespace QiCheBaoJia.ViewModel
         {
             DealerList = new ObservableCollection<DealerPrice>();
             ParamGroupList = new ObservableCollection<GroupList<CarParamItem>>();
+            RaisePropertyChanged("DealerList");
+            RaisePropertyChanged("ParamGroupList");
         }
 
         private void CitySelectedCallBack(City newCity)
@@ -195,8 +197,8 @@ namespace QiCheBaoJia.ViewModel
 
         private void InitialList()
         {
-            // New collections are created rather than cleared, so a view still bound to the old
-            // instances is not updated by the new load.
+            // New collections are created rather than cleared; the change is raised so the view
+            // binds to the new instances.
             InitailData();
             InitialDealerList();
             InitialPrice();
@@ -237,7 +239,12 @@ namespace QiCheBaoJia.ViewModel
         private void InitialDealerList()
         {
             // A new service is built on each call with the current city and car, so a city change
-            // queries the new city.
+            // queries the new city; the previous service's replies are no longer taken.
+            if (_dealerService != null)
+            {
+                _dealerService.UpdateDataAction = null;
+                _dealerService.UpdateErrorAction = null;
+            }
             _dealerService = new DealerPriceService(CurrentCity.CityID, CarID)
             {
                 UpdateDataAction = FillupDealerList,
@@ -262,11 +269,9 @@ namespace QiCheBaoJia.ViewModel
             _dealerService.LoadData();
         }
 
-        /// <summary>
-        /// IsLoading is not reset here, so after a failed load the loading state stays set.
-        /// </summary>
         private void FillupDealerFailed(WebError obj)
         {
+            Deployment.Current.Dispatcher.BeginInvoke(() => IsLoading = false);
             ShowToastPrompt("获取经销商报价失败。" + obj.PromptMessage);
         }
 
@@ -327,6 +332,7 @@ namespace QiCheBaoJia.ViewModel
                 // items for this car, with the groups passed along as ExtendData. An empty group
                 // list stops before the second request.
                 ParamIsEmpty = group.IsEmpty();
+                ParamIsLoading = !ParamIsEmpty;
                 if (ParamIsEmpty)
                     return;
 
@@ -344,6 +350,7 @@ namespace QiCheBaoJia.ViewModel
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
+                ParamIsLoading = false;
                 ParamIsEmpty = list.IsEmpty();
                 if (ParamIsEmpty)
                     return;
@@ -363,8 +370,7 @@ namespace QiCheBaoJia.ViewModel
         }
 
         /// <summary>
-        /// ParamIsLoading is only cleared on failure or through binding elsewhere; the toast is
-        /// shown right away rather than on the dispatcher.
+        /// The toast is shown right away rather than on the dispatcher.
         /// </summary>
         private void FillupCarParamFailed(WebError obj)
         {
