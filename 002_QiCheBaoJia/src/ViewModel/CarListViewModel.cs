@@ -35,6 +35,7 @@ namespace QiCheBaoJia.ViewModel
         private void InitailData()
         {
             CarYearList = new ObservableCollection<GroupList<CarModel>>();
+            RaisePropertyChanged("CarYearList");
         }
 
         #endregion
