@@ -245,9 +245,10 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void FillupDealerInfo(List<DealerDetail> list)
         {
-            // An empty result leaves IsLoading true and the placeholder dealer in place.
+            // An empty result clears IsLoading and leaves the placeholder dealer in place.
             if (list.IsEmpty())
             {
+                Deployment.Current.Dispatcher.BeginInvoke(() => IsLoading = false);
                 return;
             }
             Deployment.Current.Dispatcher.BeginInvoke(() =>
