@@ -39,12 +39,15 @@ namespace QiCheBaoJia.View
         }
 
         /// <summary>
-        /// Selection mode is switched off but the back press is not cancelled, so one press both
-        /// leaves selection mode and navigates back.
+        /// In selection mode the back press only leaves selection mode.
         /// </summary>
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
-            this.listCarNumberUser.IsSelectionEnabled = false;
+            if (this.listCarNumberUser.IsSelectionEnabled)
+            {
+                this.listCarNumberUser.IsSelectionEnabled = false;
+                e.Cancel = true;
+            }
 
             base.OnBackKeyPress(e);
         }

@@ -95,10 +95,8 @@ namespace QiCheBaoJia.ViewModel
                             cityID = item.CityID;
                             CarNumberUserList.Remove(item);
                             list.SelectedItems.Remove(sItem);
+                            selSum++;
                         }
-                        // The count includes items that CarNumberUserData.Remove did not remove,
-                        // so the toast can report more deletions than actually happened.
-                        selSum++;
                         if (list.SelectedItems.Count == 0)
                             break;
                     }
