@@ -186,6 +186,7 @@ namespace QiCheBaoJia.ViewModel
 
         private void FillupCurrentCityFailed(WebError obj)
         {
+            Deployment.Current.Dispatcher.BeginInvoke(() => IsLoading = false);
             ShowToastPrompt("网络定位失败, 请手动选择城市!");
         }
 
@@ -199,11 +200,9 @@ namespace QiCheBaoJia.ViewModel
             Refresh = query.Get(Fields.Type).AsInt();
             if (provinceID > 0)
             {
-                // The backing field is set directly, so no change notification is raised here.
-                _provinceName = query.Get(Fields.ProvinceName);
-                // CityList is given a new collection here, and no property change is raised for
-                // it.
+                ProvinceName = query.Get(Fields.ProvinceName);
                 CityList = new ObservableCollection<City>();
+                RaisePropertyChanged("CityList");
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 LoadCityList(provinceID)
                 );
