@@ -66,6 +66,17 @@ namespace QiCheBaoJia.Tests
         }
 
         [Fact]
+        public void PromotionOfADealerWithNoDetails_StopsLoading()
+        {
+            var phone = StartApp();
+            phone.Do("open /View/DealerPromotion.xaml?DealerID=99999");
+            phone.Do("wait");
+            var vm = (DealerPromotionViewModel)phone.ViewModel;
+            Assert.False(vm.AllowFavorite);
+            Assert.False(vm.IsLoading);
+        }
+
+        [Fact]
         public void DealerNews_ShowsArticleInTemplate()
         {
             var phone = StartApp();

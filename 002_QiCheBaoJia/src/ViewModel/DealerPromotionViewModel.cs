@@ -257,11 +257,11 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void FillupDealerInfo(List<DealerDetail> list)
         {
-            // On an empty result IsLoading stays true and favouriting is disabled; this assignment
-            // runs off the dispatcher.
+            // On an empty result loading ends and favouriting is disabled, on the dispatcher like
+            // the dealer below.
             if (list.IsEmpty())
             {
-                AllowFavorite = false;
+                Deployment.Current.Dispatcher.BeginInvoke(() => { AllowFavorite = false; IsLoading = false; });
                 return;
             }
             Deployment.Current.Dispatcher.BeginInvoke(() =>
