@@ -143,10 +143,10 @@ namespace QiCheBaoJia.ViewModel
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
-                // A new collection replaces the old one so the next page refills the focus item,
-                // but FocusItems raises no change notification, so bound views may keep showing
-                // the old collection.
+                // A new collection replaces the old one so the next page refills the focus item;
+                // the change is raised so bound views show the new collection.
                 this.FocusItems = new ObservableCollection<NewCarNews>();
+                this.RaisePropertyChanged("FocusItems");
                 this.IsRefreshMode = true;
                 if (sender is ScrollViewer)
                 {
