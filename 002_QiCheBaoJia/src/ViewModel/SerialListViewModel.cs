@@ -118,8 +118,9 @@ namespace QiCheBaoJia.ViewModel
         private void LoadSerialList(int masterID)
         {
             // A fresh collection replaces the old one so results from a previous brand are not
-            // mixed in.
+            // mixed in; the change is raised so the view binds to it.
             IntitialData();
+            RaisePropertyChanged("Items");
             MasterID = masterID;
             // A new service per brand; its callbacks fill the page or report the failure.
             _service = new SerialListService(masterID)
