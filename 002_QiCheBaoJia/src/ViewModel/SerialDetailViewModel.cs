@@ -121,9 +121,14 @@ namespace QiCheBaoJia.ViewModel
 
         private void LoadSerialInfo()
         {
-            // The collections are recreated rather than cleared, so any list still bound to the
-            // page is dropped, and items from a previous series cannot mix with the new one.
+            // The collections are recreated rather than cleared, so items from a previous series
+            // cannot mix with the new one; the changes are raised so the page binds to them.
             InitialData();
+            this.RaisePropertyChanged("PromotionList");
+            this.RaisePropertyChanged("PhotoAlbum");
+            this.RaisePropertyChanged("CarYearList");
+            this.RaisePropertyChanged("NewsList");
+            this.RaisePropertyChanged("ForumList");
 
             IsLoading = true;
 
