@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Windows;
 using CarApi;
 using QiCheBaoJia.ViewModel;
 using Xunit;
@@ -64,6 +66,24 @@ namespace QiCheBaoJia.Tests
             WaitFor(phone, () => vm.PromotionList.Count > 0);
             Assert.Equal(2401, vm.CurrentCity.CityID);
             Assert.Equal(new[] { 7005 }, vm.PromotionList.Select(n => n.NewsID));
+        }
+
+        [Fact]
+        public void ALateDetailOfTheSeriesLeftLoadsNoForum()
+        {
+            var phone = StartApp();
+            phone.Frame.Navigate(new Uri("/View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=A3", UriKind.Relative));
+            // The user goes back and opens another series before the first one's replies arrive.
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                phone.Frame.PressBack();
+                phone.Frame.Navigate(new Uri("/View/SerialDetail.xaml?CarSerialID=1201&CarSerialName=S6", UriKind.Relative));
+            });
+            phone.Do("wait");
+            var vm = (SerialDetailViewModel)phone.ViewModel;
+            WaitFor(phone, () => vm.ForumList.Count > 0);
+            Assert.Equal(1201, vm.CurrentSerial.SerialID);
+            Assert.DoesNotContain(CarApiServer.Requests, r => r.Contains("bbsid=7101"));
         }
 
         /// <summary>Opens the series; the forum, asked for once the detail arrives, comes last (a loaded machine may need more waits).</summary>

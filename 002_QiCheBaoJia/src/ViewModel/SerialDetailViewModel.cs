@@ -212,7 +212,8 @@ namespace QiCheBaoJia.ViewModel
                 // Only the first returned series is used, and a null or empty result leaves
                 // CurrentSerial unchanged. The update is marshalled to the UI thread, because
                 // CurrentSerial raises PropertyChanged for bindings. Its ForumID then starts the forum.
-                Deployment.Current.Dispatcher.BeginInvoke(() => { CurrentSerial = obj[0]; InitialForum(); });
+                // A late detail of a series no longer shown is dropped.
+                Deployment.Current.Dispatcher.BeginInvoke(() => { if (obj[0].SerialID != SerialID) return; CurrentSerial = obj[0]; InitialForum(); });
             }
         }
 
