@@ -1,9 +1,12 @@
+using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net.Http;
+using System.Windows;
 using Microsoft.Phone.Controls;
 using QiCheBaoJia.ViewModel;
+using TorneFen.Phone;
 using TorneFen.Phone.Model;
 using Xunit;
 
@@ -53,6 +56,29 @@ namespace QiCheBaoJia.Tests
             phone.Do("back");
             phone.Do("back");
             Assert.Contains("pivotList: Pivot, 5 items, selected 2", phone.Do("tap listPhoto 2"));
+        }
+
+        [Fact]
+        public void LatePhotosOfTheSeriesLeftStayOutOfTheNextSeriesAlbums()
+        {
+            var phone = StartApp();
+            phone.Do("open /View/SerialDetail.xaml?CarSerialID=1102&CarSerialName=X5");
+            phone.Do("wait");
+            var detail = (SerialDetailViewModel)phone.ViewModel;
+            var albumsX5 = detail.PhotoAlbum.Concat(new[] { detail.PhotoExplain }).ToList();
+            phone.Do("open /View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=A3");
+            phone.Do("wait");
+            // A3's albums open and, before their photos arrive, X5's albums are opened.
+            detail.PhotoExplainSelectedCommand.Execute(null);
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                GeneralViewModel.PageParameter = albumsX5;
+                phone.Frame.Navigate(new Uri("/View/PhotoList.xaml?SerialID=1102&SerialName=X5", UriKind.Relative));
+            });
+            phone.Do("wait");
+            var albums = (PhotoListViewModel)phone.ViewModel;
+            Assert.Equal(10, albums.AlbumList[0].Items.Count);
+            Assert.All(albums.AlbumList.SelectMany(a => a.Items), p => Assert.Contains("/photo/1102/", p.ImageUrl));
         }
     }
 }

@@ -92,11 +92,11 @@ namespace QiCheBaoJia.ViewModel
         {
             foreach (var item in AlbumList)
             {
-                // One request is sent per album; ExtendData carries the GroupIndex back so each
-                // reply fills the right album, whatever order the replies arrive in.
+                // One request is sent per album; ExtendData carries the album back so each reply
+                // fills the right album, whatever order the replies arrive in.
                 PhotoListService service = new PhotoListService(SerialID, item.GroupID)
                 {
-                    ExtendData = item.GroupIndex,
+                    ExtendData = item,
                     UpdateDataExtendAction = FillupPhotoList,
                     UpdateErrorAction = UpdatePageFailed
                 };
@@ -155,10 +155,10 @@ namespace QiCheBaoJia.ViewModel
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
-                int groupIndex = extendData.AsInt();
-                // A reply for an index beyond the current AlbumList is dropped, so an index from
-                // an earlier series cannot go out of range.
-                if (list.IsEmpty() || groupIndex >= AlbumList.Count)
+                int groupIndex = AlbumList.IndexOf(extendData as PhotoGroup);
+                // A reply for an album no longer in AlbumList is dropped, so a late reply from an
+                // earlier series cannot fill the current one.
+                if (list.IsEmpty() || groupIndex < 0)
                     return;
                 if (IsLoading)
                     IsLoading = false;
