@@ -1,5 +1,6 @@
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Windows.Controls;
 using CarApi;
 using Microsoft.Phone.Controls;
 using QiCheBaoJia.ViewModel;
@@ -71,6 +72,27 @@ namespace QiCheBaoJia.Tests
             phone.Do("tap listResult 0");
             Assert.Equal("/MainPage.xaml", phone.Frame.CurrentSource.ToString());
             Assert.Equal(1401, ((MainViewModel)phone.ViewModel).CurrentCarSerial.SerialID);
+        }
+
+        [Fact]
+        public void AReplyShowsOnlyWhileItsKeywordIsInTheBox()
+        {
+            var phone = StartApp();
+            phone.Do("tap linkSearch");
+            var box = (TextBox)phone.Find("txtKeyword");
+            var search = (SearchViewModel)phone.ViewModel;
+            // Typed on before the replies arrive: each keyword keeps its own results.
+            box.Text = "北辰";
+            box.Text = "泰山";
+            phone.Do("wait");
+            Assert.Equal(3, search.LocalSearchList["北辰"].Count);
+            Assert.Equal(search.LocalSearchList["泰山"], search.Items);
+            // Cleared before the reply arrives: the history stays.
+            box.Text = "长风";
+            box.Text = "";
+            phone.Do("wait");
+            Assert.True(search.IsHistory);
+            Assert.Empty(search.Items);
         }
 
         [Fact]

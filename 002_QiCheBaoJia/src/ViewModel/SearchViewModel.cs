@@ -76,7 +76,8 @@ namespace QiCheBaoJia.ViewModel
         private void PerformService(string keyword)
         {
             IsLoading = true;
-            _service.SearchList(keyword);
+            // A request of its own per keyword, so its reply comes back with its keyword.
+            new SearchService(keyword) { UpdateDataExtendAction = FillupSearchResult, UpdateErrorAction = UpdatePageFailed }.LoadData();
         }
 
         private void FillupSearchResult(List<SearchSerialResult> list, object extendData)
@@ -87,11 +88,14 @@ namespace QiCheBaoJia.ViewModel
                 // same. A null AliasName would throw here.
                 list.ForEach(item => item.AliasName = item.AliasName.ToUpper());
             }
-            // This runs before the dispatcher hop, so the cache is filled even if the page is
-            // gone. The key is taken from extendData and is expected to be the searched keyword.
-            AddLocalSearchList(extendData as string, list);
-
-            Deployment.Current.Dispatcher.BeginInvoke(() => PerformSearchResult(list));
+            // The cache is filled on the UI thread, which also reads it, even if the page is gone.
+            // The key is taken from extendData and is expected to be the searched keyword; only
+            // the results of the keyword still in the box are shown.
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                AddLocalSearchList(extendData as string, list);
+                if (extendData as string == LastKeyword) PerformSearchResult(list);
+            });
         }
 
         private void PerformSearchResult(List<SearchSerialResult> list)
