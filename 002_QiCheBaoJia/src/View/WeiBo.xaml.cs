@@ -78,7 +78,8 @@ namespace QiCheBaoJia.View
        protected override void  OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
        {
  	         base.OnNavigatedFrom(e);
-             App.OnPageEnd(PageView.WeiBo);
+             // A visit that only went back reported no page start, so it reports no page end.
+             if (!IsBackMode) App.OnPageEnd(PageView.WeiBo);
              // Any navigation away, including to the login page, marks the page to go back on its
              // next arrival.
              IsBackMode = true;
