@@ -30,9 +30,9 @@ namespace QiCheBaoJia
                 if (parameters[i] is TorneFen.Phone.Fields)
                 {
                     string key = ((TorneFen.Phone.Fields)parameters[i]).ToString();
-                    // Values are not URL-encoded, so a value holding "&" or "=" will break the
-                    // query string.
-                    string value = parameters[i + 1] == null ? string.Empty : parameters[i + 1].ToString();
+                    // "%", "&" and "=" in a value are escaped so they do not break the query string;
+                    // the page reads the value unescaped.
+                    string value = parameters[i + 1] == null ? string.Empty : parameters[i + 1].ToString().Replace("%", "%25").Replace("&", "%26").Replace("=", "%3D");
                     parameterList.Add(key + "=" + value);
                 }
             }
