@@ -20,8 +20,8 @@ namespace QiCheBaoJia.ViewModel
         public DealerNewsViewModel()
         {
             // The template is loaded once per view model; if loading fails or returns nothing,
-            // NewsTemplate stays null.
-            _templateService = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsTemplate) { UpdateDataAction = UpdateTemplate, UpdateErrorAction = UpdatePageFailed };
+            // NewsTemplate stays null, and a failed load is reported through FailAction.
+            _templateService = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsTemplate) { UpdateDataAction = UpdateTemplate, UpdateErrorAction = ExecuteFail };
             _templateService.LoadData();
         }
 
