@@ -121,9 +121,14 @@ namespace QiCheBaoJia.ViewModel
 
         private void LoadSerialInfo()
         {
-            // The collections are recreated rather than cleared, so any list still bound to the
-            // page is dropped, and items from a previous series cannot mix with the new one.
+            // The collections are recreated rather than cleared, so items from a previous series
+            // cannot mix with the new one; the changes are raised so the page binds to them.
             InitialData();
+            this.RaisePropertyChanged("PromotionList");
+            this.RaisePropertyChanged("PhotoAlbum");
+            this.RaisePropertyChanged("CarYearList");
+            this.RaisePropertyChanged("NewsList");
+            this.RaisePropertyChanged("ForumList");
 
             IsLoading = true;
 
@@ -207,7 +212,8 @@ namespace QiCheBaoJia.ViewModel
                 // Only the first returned series is used, and a null or empty result leaves
                 // CurrentSerial unchanged. The update is marshalled to the UI thread, because
                 // CurrentSerial raises PropertyChanged for bindings. Its ForumID then starts the forum.
-                Deployment.Current.Dispatcher.BeginInvoke(() => { CurrentSerial = obj[0]; InitialForum(); });
+                // A late detail of a series no longer shown is dropped.
+                Deployment.Current.Dispatcher.BeginInvoke(() => { if (obj[0].SerialID != SerialID) return; CurrentSerial = obj[0]; InitialForum(); });
             }
         }
 
