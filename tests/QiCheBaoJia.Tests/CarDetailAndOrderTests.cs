@@ -56,6 +56,25 @@ namespace QiCheBaoJia.Tests
         }
 
         [Fact]
+        public void ALateParameterReplyOfTheCarLeftStaysOut()
+        {
+            var phone = StartApp();
+            phone.Frame.Navigate(new System.Uri("/View/CarDetail.xaml?CarID=110101&Name=A3", System.UriKind.Relative));
+            // The user goes back and opens another car before the first one's replies arrive.
+            System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                phone.Frame.PressBack();
+                phone.Frame.Navigate(new System.Uri("/View/CarDetail.xaml?CarID=110201&Name=X5", System.UriKind.Relative));
+            });
+            phone.Do("wait");
+            var detail = (CarDetailViewModel)phone.ViewModel;
+            WaitFor(phone, () => !detail.ParamIsLoading && detail.ParamGroupList.Count > 0);
+            phone.Do("wait");
+            var keys = detail.ParamGroupList.SelectMany(g => g).Select(p => p.Key).Where(k => !string.IsNullOrEmpty(k)).ToList();
+            Assert.Equal(keys.Distinct().Count(), keys.Count);
+        }
+
+        [Fact]
         public void ParametersWithANullValueAreSkipped()
         {
             var seats = new CarParamItem { Key = "Body_Seats", Units = "个" };

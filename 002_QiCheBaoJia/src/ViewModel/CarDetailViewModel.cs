@@ -315,16 +315,18 @@ namespace QiCheBaoJia.ViewModel
         private void InitialCarParam()
         {
             ParamGroupList.Clear();
+            // The car of this load goes with it, so a late reply for a car left meanwhile is dropped.
+            int carID = CarID;
             _groupService = new CarParamGroupServcie
             {
-                UpdateDataAction = FillupCarParamGroup,
+                UpdateDataAction = group => FillupCarParamGroup(group, carID),
                 UpdateErrorAction = FillupCarParamFailed
             };
             ParamIsLoading = true;
             _groupService.LoadData();
         }
 
-        private void FillupCarParamGroup(List<CarParamGroup> group)
+        private void FillupCarParamGroup(List<CarParamGroup> group, int carID)
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
@@ -336,9 +338,9 @@ namespace QiCheBaoJia.ViewModel
                 if (ParamIsEmpty)
                     return;
 
-                CarParamListService service = new CarParamListService(CarID)
+                CarParamListService service = new CarParamListService(carID)
                                                   {
-                                                      UpdateDataAction = FillupCarParamList,
+                                                      UpdateDataAction = list => FillupCarParamList(list, carID),
                                                       UpdateErrorAction = FillupCarParamFailed,
                                                       ExtendData = group
                                                   };
@@ -346,10 +348,12 @@ namespace QiCheBaoJia.ViewModel
             });
         }
 
-        private void FillupCarParamList(List<CarParamItem> list)
+        private void FillupCarParamList(List<CarParamItem> list, int carID)
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
+                if (carID != CarID)
+                    return;
                 ParamIsLoading = false;
                 ParamIsEmpty = list.IsEmpty();
                 if (ParamIsEmpty)
