@@ -51,6 +51,18 @@ namespace QiCheBaoJia.Tests
             for (int i = 0; i < 10 && !done(); i++) phone.Do("wait");
         }
 
+        /// <summary>Opens a page, then goes back and opens another before the first page's replies arrive, as a quick user does.</summary>
+        protected static void OpenThenAnotherBeforeReplies(Phone phone, string first, string second)
+        {
+            phone.Frame.Navigate(new Uri(first, UriKind.Relative));
+            System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                phone.Frame.PressBack();
+                phone.Frame.Navigate(new Uri(second, UriKind.Relative));
+            });
+            phone.Do("wait");
+        }
+
         /// <summary>Fills the open enquiry form, submits it and returns the one order CarApi received.</summary>
         protected static Dictionary<string, string> SubmitEnquiry(Phone phone)
         {

@@ -59,14 +59,7 @@ namespace QiCheBaoJia.Tests
         public void ALateParameterReplyOfTheCarLeftStaysOut()
         {
             var phone = StartApp();
-            phone.Frame.Navigate(new System.Uri("/View/CarDetail.xaml?CarID=110101&Name=A3", System.UriKind.Relative));
-            // The user goes back and opens another car before the first one's replies arrive.
-            System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
-            {
-                phone.Frame.PressBack();
-                phone.Frame.Navigate(new System.Uri("/View/CarDetail.xaml?CarID=110201&Name=X5", System.UriKind.Relative));
-            });
-            phone.Do("wait");
+            OpenThenAnotherBeforeReplies(phone, "/View/CarDetail.xaml?CarID=110101&Name=A3", "/View/CarDetail.xaml?CarID=110201&Name=X5");
             var detail = (CarDetailViewModel)phone.ViewModel;
             WaitFor(phone, () => !detail.ParamIsLoading && detail.ParamGroupList.Count > 0);
             phone.Do("wait");

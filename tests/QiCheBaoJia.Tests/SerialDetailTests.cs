@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Windows;
 using CarApi;
 using QiCheBaoJia.ViewModel;
 using Xunit;
@@ -72,14 +70,7 @@ namespace QiCheBaoJia.Tests
         public void ALateDetailOfTheSeriesLeftLoadsNoForum()
         {
             var phone = StartApp();
-            phone.Frame.Navigate(new Uri("/View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=A3", UriKind.Relative));
-            // The user goes back and opens another series before the first one's replies arrive.
-            Deployment.Current.Dispatcher.BeginInvoke(() =>
-            {
-                phone.Frame.PressBack();
-                phone.Frame.Navigate(new Uri("/View/SerialDetail.xaml?CarSerialID=1201&CarSerialName=S6", UriKind.Relative));
-            });
-            phone.Do("wait");
+            OpenThenAnotherBeforeReplies(phone, "/View/SerialDetail.xaml?CarSerialID=1101&CarSerialName=A3", "/View/SerialDetail.xaml?CarSerialID=1201&CarSerialName=S6");
             var vm = (SerialDetailViewModel)phone.ViewModel;
             WaitFor(phone, () => vm.ForumList.Count > 0);
             Assert.Equal(1201, vm.CurrentSerial.SerialID);
