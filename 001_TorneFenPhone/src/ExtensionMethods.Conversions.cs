@@ -97,15 +97,15 @@ namespace TorneFen.Phone
         /// <summary>
         /// 合并
         /// </summary>
-        /// <typeparam name="TEnity"></typeparam>
+        /// <typeparam name="TEntity"></typeparam>
         /// <param name="collection"></param>
         /// <param name="newlist"></param>
         /// <param name="clearList"></param>
-        public static void AddRange<TEnity>(this ObservableCollection<TEnity> collection, List<TEnity> newlist, bool clearList = false)
+        public static void AddRange<TEntity>(this ObservableCollection<TEntity> collection, List<TEntity> newlist, bool clearList = false)
         {
             if (collection == null)
             {
-                collection = new ObservableCollection<TEnity>();
+                collection = new ObservableCollection<TEntity>();
             }
             else if (clearList && collection.Count > 0)
             {
@@ -179,12 +179,12 @@ namespace TorneFen.Phone
         /// 转为匿名对象
         /// </summary>
         /// <typeparam name="TAnonymousType"></typeparam>
-        /// <param name="anonyousEntity"></param>
-        /// <param name="anonyousObject"></param>
+        /// <param name="anonymousEntity"></param>
+        /// <param name="anonymousObject"></param>
         /// <returns></returns>
-        public static TAnonymousType ToAnonymousType<TAnonymousType>(this object anonyousEntity, TAnonymousType anonyousObject)
+        public static TAnonymousType ToAnonymousType<TAnonymousType>(this object anonymousEntity, TAnonymousType anonymousObject)
         {
-            return (TAnonymousType)anonyousEntity;
+            return (TAnonymousType)anonymousEntity;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace TorneFen.Phone
             {
                 return string.Empty;
             }
-            var srcString = new StringBuilder(inputContent.Length);
+            var resultBuilder = new StringBuilder(inputContent.Length);
             var charArray = inputContent.ToCharArray();
             foreach (var chr in charArray)
             {
@@ -208,14 +208,14 @@ namespace TorneFen.Phone
                 // two references.
                 if (chrInt32 > 127)
                 {
-                    srcString.AppendFormat("&#{0};", chrInt32);
+                    resultBuilder.AppendFormat("&#{0};", chrInt32);
                 }
                 else
                 {
-                    srcString.Append(chr);
+                    resultBuilder.Append(chr);
                 }
             }
-            return srcString.ToString();
+            return resultBuilder.ToString();
         }
 
         /// <summary>
@@ -327,12 +327,12 @@ namespace TorneFen.Phone
         /// <summary>
         /// 抓取
         /// </summary>
-        /// <param name="asssemblyFullName"></param>
+        /// <param name="assemblyFullName"></param>
         /// <returns></returns>
-        public static Version GrabVersion(string asssemblyFullName)
+        public static Version GrabVersion(string assemblyFullName)
         {
             Version version = null;
-            Match match = Regex.Match(asssemblyFullName, @"Version=(?<ver>[^,]+)", RegexOptions.IgnoreCase);
+            Match match = Regex.Match(assemblyFullName, @"Version=(?<ver>[^,]+)", RegexOptions.IgnoreCase);
             if (match.Success)
             {
                 try

@@ -17,7 +17,7 @@ namespace TorneFen.Phone
     public class GeneralViewModel : ViewModelBase
     {
         /// <summary>
-        /// 应用的根框架，页面未设置 CurrentsNavigation 时用它导航
+        /// 应用的根框架，页面未设置 CurrentNavigation 时用它导航
         /// </summary>
         public static PhoneApplicationFrame RootFrame { get; set; }
 
@@ -31,7 +31,7 @@ namespace TorneFen.Phone
         /// </summary>
         public object CurrentSender { get; set; }
 
-        public NavigationService CurrentsNavigation { get; set; }
+        public NavigationService CurrentNavigation { get; set; }
 
         #region 状态
 
@@ -84,9 +84,9 @@ namespace TorneFen.Phone
 
         public void Navigate(Uri uri)
         {
-            if (CurrentsNavigation != null)
+            if (CurrentNavigation != null)
             {
-                CurrentsNavigation.Navigate(uri);
+                CurrentNavigation.Navigate(uri);
             }
             else
             {
@@ -99,17 +99,17 @@ namespace TorneFen.Phone
         /// </summary>
         public void GoBack(int count = 0)
         {
-            if (CurrentsNavigation == null)
+            if (CurrentNavigation == null)
             {
                 return;
             }
             for (int i = 0; i < count; i++)
             {
-                CurrentsNavigation.RemoveBackEntry();
+                CurrentNavigation.RemoveBackEntry();
             }
-            if (CurrentsNavigation.CanGoBack)
+            if (CurrentNavigation.CanGoBack)
             {
-                CurrentsNavigation.GoBack();
+                CurrentNavigation.GoBack();
             }
         }
 

@@ -52,8 +52,7 @@ namespace TorneFen.Phone
         public static  T DeserializeAnonymous<T>(string jsonContent, T anonymousObject)
         {
             // The sample object only supplies the type; its values are not used as defaults.
-            var entity = JsonConvert.DeserializeAnonymousType(jsonContent, anonymousObject);
-            return entity;
+            return JsonConvert.DeserializeAnonymousType(jsonContent, anonymousObject);
         }
         /// <summary>
         /// 尝试反序列化

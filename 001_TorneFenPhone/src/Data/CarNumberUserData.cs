@@ -35,7 +35,7 @@ namespace TorneFen.Phone.Data
         public static bool Remove(global::TorneFen.Phone.Model.CarNumberUser entity)
         {
             // Returns true even when no matching plate existed; false only on an exception.
-            bool returnBool = false;
+            bool isSuccess = false;
             try
             {
                 using (DataStore dstore = new DataStore())
@@ -48,12 +48,12 @@ namespace TorneFen.Phone.Data
                         dstore.SubmitChanges();
                     }
                 }
-                returnBool = true;
+                isSuccess = true;
             }
             catch (Exception)
             {
             }
-            return returnBool;
+            return isSuccess;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace TorneFen.Phone.Data
         /// <returns></returns>
         public static bool Save(global::TorneFen.Phone.Model.CarNumberUser entity)
         {
-            bool returnBool = false;
+            bool isSuccess = false;
             try
             {
                 using (DataStore dstore = new DataStore())
@@ -91,12 +91,12 @@ namespace TorneFen.Phone.Data
                     dstore.SubmitChanges();
                 }
                 // Any failure in the lookup, copy or submit returns false.
-                returnBool = true;
+                isSuccess = true;
             }
             catch (Exception)
             {
             }
-            return returnBool;
+            return isSuccess;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace TorneFen.Phone.Data
         public static bool Has<TEntity>(TEntity entity)
             where TEntity : class
         {
-            var flag = false;
+            var found = false;
             try
             {
                 using (var context = new DataStore())
@@ -82,13 +82,13 @@ namespace TorneFen.Phone.Data
                     }
                     // FirstOrDefault gives 0 when nothing matches, so an ID of 0 or below counts
                     // as not stored.
-                    flag = id > 0;
+                    found = id > 0;
                 }
             }
             catch (Exception)
             {
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace TorneFen.Phone.Data
         public static bool Remove<TEntity>(TEntity entity)
             where TEntity : class
         {
-            var flag = false;
+            var isSuccess = false;
             try
             {
                 using (var context = new DataStore())
@@ -122,14 +122,14 @@ namespace TorneFen.Phone.Data
                         }
                     }
                     context.SubmitChanges();
-                    flag = true;
+                    isSuccess = true;
                 }
 
             }
             catch (Exception)
             {
             }
-            return flag;
+            return isSuccess;
         }
 
         /// <summary>

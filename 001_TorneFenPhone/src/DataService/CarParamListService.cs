@@ -68,7 +68,7 @@ namespace TorneFen.Phone.DataService
         {
             List<CarParamItem> result = new List<CarParamItem>();
 
-            CarParamItem col = GetCarColorList();
+            CarParamItem colorItem = GetCarColorList();
 
             foreach (var group in list)
             {
@@ -117,7 +117,7 @@ namespace TorneFen.Phone.DataService
         {
             List<CarParamItem> result = new List<CarParamItem>();
 
-            CarParamItem col = GetCarColorList();
+            CarParamItem colorItem = GetCarColorList();
 
             CarOutSize size = new CarOutSize();
             foreach (var group in list)
@@ -156,13 +156,13 @@ namespace TorneFen.Phone.DataService
                 }
             }
 
-            if (col != null) result.Insert(0, col);
+            if (colorItem != null) result.Insert(0, colorItem);
 
             // The size item is added at the front only when there is more than one other
             // parameter.
             if (size.Count > 0 && result.Count > 1)
             {
-                var sizeParam = new CarParamItem() { GroupName = "基本尺寸", SizeList = size };
+                var sizeParam = new CarParamItem() { GroupName = CarOutSize.GroupName, SizeList = size };
                 result.Insert(0, sizeParam);
             }
             return result;
@@ -180,7 +180,7 @@ namespace TorneFen.Phone.DataService
                 List<CarOutColor> colorList = JsonHelper.DeserializeList<CarOutColor>(GetParamValue("CarColorList"));
                 if (colorList != null && colorList.Count > 0)
                 {
-                    CarParamItem colors = new CarParamItem() { GroupName = "车身颜色", Value = colorList[0].Url, ColorList = new ObservableCollection<CarOutColor>() };
+                    CarParamItem colors = new CarParamItem() { GroupName = CarOutColor.GroupName, Value = colorList[0].Url, ColorList = new ObservableCollection<CarOutColor>() };
                     colors.ColorList.AddRange(colorList, false);
                     return colors;
                 }

@@ -44,13 +44,13 @@ namespace TorneFen.Phone.DataService
         {
             // Provinces are grouped in the order of GetAreaList by matching names; a name that is
             // in no region is left out, and empty regions are skipped.
-            var list = GetProvinceList();
-            var res = GetAreaList();
+            var provinces = GetProvinceList();
+            var areas = GetAreaList();
             List<TabInGroup<City>> resultList = new List<TabInGroup<City>>();
-            foreach (var kvp in res)
+            foreach (var kvp in areas)
             {
                 var names = kvp.Value;
-                var cities = list.Where(provice => names.Contains(provice.CityName)).ToList();
+                var cities = provinces.Where(province => names.Contains(province.CityName)).ToList();
                 if (cities.Count == 0) continue;
                 resultList.Add(new TabInGroup<City>(kvp.Key,cities));
             }

@@ -11,8 +11,8 @@ namespace TorneFen.Phone.DataService
     /// </summary>
     public class FeedbackService : DataServiceBase<DefaultResult>
     {
-        public FeedbackService(Product name, string content)
-            : base(Feed.Other.Feedback(name, content, "", "", ""))
+        public FeedbackService(Product product, string content)
+            : base(Feed.Other.Feedback(product, content, "", "", ""))
         {
         }
 

@@ -43,8 +43,7 @@ namespace TorneFen.Phone.DataService
 
         public override List<NewCarNews> ConvertData(string responseContent)
         {
-            List<NewCarNews> list = JsonHelper.DeserializeList<NewCarNews>(responseContent);
-            return list;
+            return JsonHelper.DeserializeList<NewCarNews>(responseContent);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace TorneFen.Phone.DataService
 {
     public class NewsDetailService:DataServiceBase<NewsDetail>
     {
-        public NewsDetailService(int newsID) : base(Feed.News.NewsDetial(newsID))
+        public NewsDetailService(int newsID) : base(Feed.News.NewsDetail(newsID))
         {
         }
 

@@ -9,7 +9,7 @@ namespace TorneFen.Phone.DataService
     /// </summary>
     public class SerialDetailService : DataServiceBase<CarSerial>
     {
-        public SerialDetailService(int serialID) : base(Car.SerialDetial(serialID), true)
+        public SerialDetailService(int serialID) : base(Car.SerialDetail(serialID), true)
         { }
 
         public override void LoadData()

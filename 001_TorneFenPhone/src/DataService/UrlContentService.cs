@@ -98,8 +98,8 @@ namespace TorneFen.Phone.DataService
         /// </summary>
         private bool HasCache()
         {
-            var temp = AppData.GetFile<NewsTemplate>(Filename);
-            var content = temp != null ? temp.Content : string.Empty;
+            var cached = AppData.GetFile<NewsTemplate>(Filename);
+            var content = cached != null ? cached.Content : string.Empty;
             if (string.IsNullOrEmpty(content))
                 return false;
 

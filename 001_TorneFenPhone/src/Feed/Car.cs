@@ -87,9 +87,8 @@ namespace TorneFen.Phone.Feed
         /// <returns></returns>
         public static WebUrl SerialPhoto(int serialID, int groupID)
         {
-            // Hard-coded copy of Config.WapExtDir; the two must be kept in step. A groupID of 0 or
-            // below drops the group filter.
-            var extDir = "http://m.autosite.example/g/ext/";
+            // A groupID of 0 or below drops the group filter.
+            var extDir = Config.WapExtDir;
             var photoUrl = extDir + "album.aspx?serialid=" + serialID;
             if (groupID > 0)
             {
@@ -123,7 +122,7 @@ namespace TorneFen.Phone.Feed
         /// </summary>
         /// <param name="serialID"></param>
         /// <returns></returns>
-        public static WebUrl SerialDetial(int serialID)
+        public static WebUrl SerialDetail(int serialID)
         {
             return Config.GetQueryListUrl(7, Fields.SerialID.EQ(serialID));
         }

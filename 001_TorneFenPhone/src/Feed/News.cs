@@ -5,7 +5,7 @@ namespace TorneFen.Phone.Feed
 {
     public class News
     {
-        public static readonly string DefautlImageUrl = "http://image.tornefenimg.com/wap/images/news_imageurl.png";
+        public static readonly string DefaultImageUrl = "http://image.tornefenimg.com/wap/images/news_imageurl.png";
 
         public static WebUrl NewsList(int categoryID, int serialID)
         {
@@ -59,7 +59,7 @@ namespace TorneFen.Phone.Feed
         /// </summary>
         /// <param name="newsID"></param>
         /// <returns></returns>
-        public static WebUrl NewsDetial(int newsID)
+        public static WebUrl NewsDetail(int newsID)
         {
             // Uses a differently named handler from the dealer news detail, so the two news kinds
             // are not interchangeable.

@@ -43,8 +43,7 @@ namespace TorneFen.Phone.Model
         {
             // Hard-coded fallback city used when no location is available; the IDs must match
             // those the server uses for the same city.
-            City city = new City() { CityName = "北京", CityID = 201, EngName = "beijing", IsMajor = true, ParentName = "北京", ParentID = 2, WeatherID = "101010100" };
-            return city;
+            return new City() { CityName = "北京", CityID = 201, EngName = "beijing", IsMajor = true, ParentName = "北京", ParentID = 2, WeatherID = "101010100" };
         }
     }
 }

@@ -306,21 +306,21 @@ namespace TorneFen.Phone.Model
         /// Stores or replaces the choice for Param, then recalculates. Choosing "关" for No9 turns
         /// off covers 5 and 6, because both are derived from VINO9.
         /// </summary>
-        public void SetData(string Param, ListPickerData key)
+        public void SetData(string Param, ListPickerData item)
         {
             if (ParamKey.ContainsKey(Param))
             {
-                ParamKey[Param] = key;
+                ParamKey[Param] = item;
             }
             else
             {
-                ParamKey.Add(Param, key);
+                ParamKey.Add(Param, item);
             }
             // Each switch setter below calls Calculate on its own, so this path recalculates
             // several times; the last run wins.
             if (Param == "No9")
             {
-                if (key.Key == "关")
+                if (item.Key == "关")
                 {
                     SwitchNO5 = false;
                     SwitchNO6 = false;
@@ -699,20 +699,20 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No1Calculate()
         {
-            double R1 = 0;
-            int R2 = 0;
+            double result = 0;
+            int rounded = 0;
             // Adding 0.5 before the int cast rounds half up for positive prices; for example,
-            // 150000 × 0.01088 = 1632 gives R1 = 550 + 1632 = 2182 when Ctali is not 950.
-            R2 = (int)(calculation.CarPrice * 0.01088 + 0.5);//取四舍五入后的数
+            // 150000 × 0.01088 = 1632 gives result = 550 + 1632 = 2182 when Ctali is not 950.
+            rounded = (int)(calculation.CarPrice * 0.01088 + 0.5);//取四舍五入后的数
             if (calculation.Ctali == 950)
             {
-                R1 = 459 + R2;
+                result = 459 + rounded;
             }
             else
             {
-                R1 = 550 + R2;
+                result = 550 + rounded;
             }
-            return R1;
+            return result;
         }
         /// <summary>
         /// 全车盗抢险
@@ -720,19 +720,19 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No2Calculate()
         {
-            double R1 = 0;
-            int R2 = 0;
+            double result = 0;
+            int rounded = 0;
             if (calculation.Ctali == 950)
             {
-                R2 = (int)(calculation.CarPrice * 0.004505 + 0.5);//取四舍五入后的数
-                R1 = 102 + R2;
+                rounded = (int)(calculation.CarPrice * 0.004505 + 0.5);//取四舍五入后的数
+                result = 102 + rounded;
             }
             else
             {
-                R2 = (int)(calculation.CarPrice * 0.00374 + 0.5);//取四舍五入后的数
-                R1 = 119 + R2;
+                rounded = (int)(calculation.CarPrice * 0.00374 + 0.5);//取四舍五入后的数
+                result = 119 + rounded;
             }
-            return R1;
+            return result;
         }
         /// <summary>
         /// 玻璃单独破碎险
@@ -741,16 +741,16 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No3Calculate(string key)
         {
-            double R1 = 0;
-            int R2 = 0;
+            double result = 0;
+            int rounded = 0;
             // If the key is "关", the rate parses as 0 and the premium is 0. An unknown key throws
             // KeyNotFoundException.
-            if (double.TryParse(DicNO3[key], out R1))
+            if (double.TryParse(DicNO3[key], out result))
             {
-                R2 = (int)(calculation.CarPrice * R1 + 0.5);//取四舍五入后的数
+                rounded = (int)(calculation.CarPrice * result + 0.5);//取四舍五入后的数
             }
-            R1 = R2;
-            return R1;
+            result = rounded;
+            return result;
         }
 
         /// <summary>
@@ -759,11 +759,11 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No4Calculate()
         {
-            double R1 = 0;
-            int R2 = 0;
-            R2 = (int)(calculation.CarPrice * 0.0015 + 0.5);//取四舍五入后的数
-            R1 = R2;
-            return R1;
+            double result = 0;
+            int rounded = 0;
+            rounded = (int)(calculation.CarPrice * 0.0015 + 0.5);//取四舍五入后的数
+            result = rounded;
+            return result;
         }
 
         /// <summary>
@@ -772,13 +772,13 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No5Calculate()
         {
-            double R1 = 0;
-            int R2 = 0;
+            double result = 0;
+            int rounded = 0;
             // 20% of covers 9 and 1 combined, so VINO9 and VINO1 must be computed before this is
             // called; for example, (746 + 2182) × 0.2 = 585.6, which rounds to 586.
-            R2 = (int)((VINO9 + VINO1) * 0.2 + 0.5);//取四舍五入后的数
-            R1 = R2;
-            return R1;
+            rounded = (int)((VINO9 + VINO1) * 0.2 + 0.5);//取四舍五入后的数
+            result = rounded;
+            return result;
         }
 
         /// <summary>
@@ -787,25 +787,25 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No6Calculate()
         {
-            double R1 = 0;
-            int R2 = 0;
+            double result = 0;
+            int rounded = 0;
             // Relies on VINO9 having been set earlier in the same run.
-            R2 = (int)(VINO9 * 0.2 + 0.5);//取四舍五入后的数
-            R1 = R2;
-            return R1;
+            rounded = (int)(VINO9 * 0.2 + 0.5);//取四舍五入后的数
+            result = rounded;
+            return result;
         }
 
         /// <summary>
         /// 车上人员责任险
         /// </summary>
-        /// <param name="key"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        private double No7Calculate(string key)
+        private double No7Calculate(string value)
         {
-            int R1 = 0;
-            // A non-numeric key leaves R1 at 0 and returns 0.
-            Int32.TryParse(key, out R1);
-            return R1;
+            int result = 0;
+            // A non-numeric value leaves result at 0 and returns 0.
+            Int32.TryParse(value, out result);
+            return result;
         }
 
         /// <summary>
@@ -884,22 +884,22 @@ namespace TorneFen.Phone.Model
         /// <returns></returns>
         private double No9Calculate(string key)
         {
-            double R1 = 0;
+            double result = 0;
             if (calculation.Ctali == 950)
             {
                 if (DicNO91.ContainsKey(key))
                 {
-                    double.TryParse(DicNO91[key], out R1);
+                    double.TryParse(DicNO91[key], out result);
                 }
             }
             else
             {
                 if (DicNO92.ContainsKey(key))
                 {
-                    double.TryParse(DicNO92[key], out R1);
+                    double.TryParse(DicNO92[key], out result);
                 }
             }
-            return R1;
+            return result;
         }
 
 

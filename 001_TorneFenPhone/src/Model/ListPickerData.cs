@@ -44,9 +44,8 @@ namespace TorneFen.Phone.Model
                     // The annual tax is prorated over the remaining months of the year, counting
                     // the current month; for example, 480 in October gives 480 × 3 / 12 = 120. The
                     // int cast truncates.
-                    dValue = calculation.DicUsageTax[Key] * ((double)13 - (double)DateTime.Now.Month) / 12;
-                    int i = (int)dValue;
-                    calculation.UsageTax = i;
+                    dValue = calculation.DicUsageTax[Key] * (13 - DateTime.Now.Month) / 12;
+                    calculation.UsageTax = (int)dValue;
                     Value = calculation.UsageTax.ToString();
                 }
             }

@@ -57,7 +57,7 @@ namespace TorneFen.Phone.Model
                 {
                     return _imageUrl2;
                 }
-                return TorneFen.Phone.Feed.News.DefautlImageUrl;
+                return TorneFen.Phone.Feed.News.DefaultImageUrl;
             }
             set { _imageUrl2 = value; }
         }

@@ -28,8 +28,8 @@ namespace TorneFen.Phone.Security
             {
                 return string.Empty;
             }
-            string md5String = encryptContent.Substring(32);
-            string sourceString = ByteMinusCompute(md5String, PrivateKey);
+            string cipherBase64 = encryptContent.Substring(32);
+            string sourceString = ByteMinusCompute(cipherBase64, PrivateKey);
             if (!string.IsNullOrEmpty(sourceString))
             {
                 string srcMd5String = encryptContent.Remove(32);

@@ -20,7 +20,7 @@ namespace QiCheBaoJia.View
             if (viewModel == null) return;
             // The model list view model receives the navigation service so it can navigate or go
             // back on its own.
-            viewModel.CurrentsNavigation = NavigationService;
+            viewModel.CurrentNavigation = NavigationService;
             viewModel.OnNavigatedTo(NavigationContext.QueryString, e);
         }
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)

@@ -28,7 +28,7 @@ namespace QiCheBaoJia.View
             // The focus button is handed over so the view model can move focus away from the text
             // box.
             viewModel.CurrentSender =btnFocus;
-            viewModel.CurrentsNavigation = NavigationService;
+            viewModel.CurrentNavigation = NavigationService;
             viewModel.OnNavigatedTo(NavigationContext.QueryString, e);
         }
 

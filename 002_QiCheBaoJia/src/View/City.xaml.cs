@@ -24,7 +24,7 @@ namespace QiCheBaoJia.View
 
             // The navigation service must be set before OnNavigatedTo, because the view model may
             // navigate while processing the query.
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
 
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }

@@ -24,7 +24,7 @@ namespace QiCheBaoJia.View
 
             // The navigation service must be set first so the view model can navigate while it
             // handles the query string.
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
 
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }

@@ -25,7 +25,7 @@ namespace QiCheBaoJia.View
             // The list and the navigation service are both set before OnNavigatedTo, so the view
             // model has them while processing the query.
             vm.CurrentSender = this.scrollList;
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
 
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }

@@ -25,7 +25,7 @@ namespace QiCheBaoJia.View
             // The sender and the navigation service must be assigned before OnNavigatedTo uses the
             // query.
             vm.CurrentSender = this.scrollList;
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
 
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }

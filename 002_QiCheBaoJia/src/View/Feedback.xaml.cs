@@ -25,7 +25,7 @@ namespace QiCheBaoJia.View
 
             // OnNavigatedTo is not forwarded here. The view model only receives the navigation
             // service, which it uses to go back after sending.
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
         }
 
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)

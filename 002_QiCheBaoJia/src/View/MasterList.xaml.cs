@@ -24,7 +24,7 @@ namespace QiCheBaoJia.View
 
             // The navigation service is set before OnNavigatedTo so that selecting an item can
             // navigate.
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }
 

@@ -24,7 +24,7 @@ namespace QiCheBaoJia.View
 
             // The navigation service is assigned before OnNavigatedTo so the view model can
             // navigate from its handling.
-            vm.CurrentsNavigation = this.NavigationService;
+            vm.CurrentNavigation = this.NavigationService;
             vm.OnNavigatedTo(this.NavigationContext.QueryString, e);
         }
 

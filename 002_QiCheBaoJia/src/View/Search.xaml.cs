@@ -28,7 +28,7 @@ namespace QiCheBaoJia.View
             viewModel.CurrentSender = txtKeyword;
             // The view model gets the navigation service so it can move on from search results
             // itself.
-            viewModel.CurrentsNavigation = NavigationService;
+            viewModel.CurrentNavigation = NavigationService;
             viewModel.OnNavigatedTo(NavigationContext.QueryString, e);
         }
 

@@ -25,7 +25,7 @@ namespace QiCheBaoJia.View
 			if (mvvm == null) return;
 			// The view model gets this page's NavigationService so it can navigate onward; it must
 			// be set before OnNavigatedTo runs on the view model.
-			mvvm.CurrentsNavigation = base.NavigationService;
+			mvvm.CurrentNavigation = base.NavigationService;
 			mvvm.OnNavigatedTo(this.NavigationContext.QueryString,e);
 		}
 	    protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
