@@ -47,8 +47,7 @@ namespace QiCheBaoJia
         {
             // Every page except MainPage must live under /View and be named exactly after its enum
             // member.
-            string path = pageView == PageView.MainPage ? "/MainPage.xaml" : "/View/" + pageView.ToString() + ".xaml";
-            return path;
+            return pageView == PageView.MainPage ? "/MainPage.xaml" : "/View/" + pageView.ToString() + ".xaml";
         }
 
     }

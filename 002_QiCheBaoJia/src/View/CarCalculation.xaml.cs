@@ -46,10 +46,10 @@ namespace QiCheBaoJia.View
             var listPicker = sender as ListPicker;
             if (listPicker == null) return;
 
-            var picker = listPicker.SelectedItem as ListPickerData;
-            if (picker == null) return;
+            var pickerData = listPicker.SelectedItem as ListPickerData;
+            if (pickerData == null) return;
 
-            picker.SetData();
+            pickerData.SetData();
 
         }
         #endregion

@@ -34,9 +34,9 @@ namespace QiCheBaoJia.View
             Messenger.Default.Register<TorneFen.Phone.Model.DealerNews>(this, PageView.DealerNews, CurrentDealerNewsCallBack);
         }
 
-        private void CurrentDealerNewsCallBack(TorneFen.Phone.Model.DealerNews obj)
+        private void CurrentDealerNewsCallBack(TorneFen.Phone.Model.DealerNews news)
         {
-            CurrentNews = obj;
+            CurrentNews = news;
         }
 
         private void LoadError()

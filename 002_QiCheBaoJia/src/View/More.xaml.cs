@@ -116,7 +116,7 @@ namespace QiCheBaoJia.View
         {
             //日志统计中设置的AppKey
             progressWait.Visibility = Visibility.Visible;
-            UmengAnalytics.update("YOUR_UMENG_APP_KEY");
+            UmengAnalytics.update(App.UmengAppKey);
         }
 
         private void UmengAnalytics_UpdateEvent(int statusCode, UpdateEventArgs e)
@@ -139,7 +139,7 @@ namespace QiCheBaoJia.View
             }
         }
 
-        private void ShowUpdateMsg(string updateLog, string uppdateUrl)
+        private void ShowUpdateMsg(string updateLog, string updateUrl)
         {
             var msgBox = new Microsoft.Phone.Controls.CustomMessageBox()
             {
@@ -148,9 +148,9 @@ namespace QiCheBaoJia.View
                 LeftButtonContent = "立刻升级",
                 RightButtonContent = "下次再说"
             };
-            msgBox.Dismissed += (s1, e1) =>
+            msgBox.Dismissed += (sender, e) =>
             {
-                switch (e1.Result)
+                switch (e.Result)
                 {
                     case Microsoft.Phone.Controls.CustomMessageBoxResult.LeftButton:
                         Dispatcher.BeginInvoke(() =>
@@ -158,7 +158,7 @@ namespace QiCheBaoJia.View
                             #region 跳转到应用商店
                             // An empty or non-http ProductID opens the store listing instead. Only
                             // an http(s) value is opened in the browser.
-                            if (string.IsNullOrEmpty(uppdateUrl) || !uppdateUrl.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+                            if (string.IsNullOrEmpty(updateUrl) || !updateUrl.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                             {
                                 var task = new Microsoft.Phone.Tasks.MarketplaceDetailTask()
                                 {
@@ -170,7 +170,7 @@ namespace QiCheBaoJia.View
                             {
                                 var webTask = new Microsoft.Phone.Tasks.WebBrowserTask()
                                 {
-                                    Uri = new Uri(uppdateUrl, UriKind.Absolute)
+                                    Uri = new Uri(updateUrl, UriKind.Absolute)
                                 };
                                 webTask.Show();
                             }

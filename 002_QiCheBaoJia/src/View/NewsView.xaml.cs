@@ -87,10 +87,10 @@ namespace QiCheBaoJia.View
                 return;
             }
             CurrentNews.Content = _viewModel.NewsContent.Content;
-            string value = _viewModel.NewsTemplate.ReplaceContent(CurrentNews);
+            string html = _viewModel.NewsTemplate.ReplaceContent(CurrentNews);
             // The text is converted before NavigateToString, which renders the page in the browser
             // control.
-            webBrower.NavigateToString(value.ToExtendAsciiCode());
+            webBrower.NavigateToString(html.ToExtendAsciiCode());
         }
 
         /// <summary>
@@ -101,10 +101,10 @@ namespace QiCheBaoJia.View
         /// <summary>
         /// 从其他页传入的对象
         /// </summary>
-        /// <param name="obj"></param>
-        private void CurrentNewsCallBack(News obj)
+        /// <param name="news"></param>
+        private void CurrentNewsCallBack(News news)
         {
-            CurrentNews = obj;
+            CurrentNews = news;
         }
     }
 }

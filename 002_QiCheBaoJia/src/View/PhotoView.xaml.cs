@@ -84,24 +84,24 @@ namespace QiCheBaoJia.View
                 ViewData.Clear();
             for (var i = 0; i < PhotoCount; i++)
             {
-                var tmp = list[i].Clone();
+                var photo = list[i].Clone();
                 // Each copy is titled with its position, e.g. the third of 12 shows "3/12".
-                tmp.Name = string.Format("{0:N0}/{1:N0}", i + 1, PhotoCount);
+                photo.Name = string.Format("{0:N0}/{1:N0}", i + 1, PhotoCount);
                 if (AppConfig.LoadSmallPicture && !AppConfig.IsWiFiNetwork())
                 {
                     // The image URL is a format template, and its {0} slot takes 4 on a non-WiFi
                     // network when small pictures are on, otherwise 14.
-                    tmp.ImageUrl = string.Format(tmp.ImageUrl,
+                    photo.ImageUrl = string.Format(photo.ImageUrl,
                         4
                         );
                 }
                 else
                 {
-                    tmp.ImageUrl = string.Format(tmp.ImageUrl,
+                    photo.ImageUrl = string.Format(photo.ImageUrl,
                         14
                         );
                 }
-                ViewData.Add(tmp);
+                ViewData.Add(photo);
             }
 
             // Paging is needed only when there are more photos than slots. With 7 or fewer, every
@@ -220,9 +220,9 @@ namespace QiCheBaoJia.View
                 }
                 else
                 {
-                    var m = pivotList.SelectedItem as PhotoList;
+                    var selectedPhoto = pivotList.SelectedItem as PhotoList;
                     // Inside the window, the selected item carries its own photo index.
-                    if (m != null) PhotoIndex = m.ImageIndex;
+                    if (selectedPhoto != null) PhotoIndex = selectedPhoto.ImageIndex;
                 }
             });
         }
@@ -336,12 +336,12 @@ namespace QiCheBaoJia.View
             }
         }
 
-        private void SaveFailedPrompt(WebError obj)
+        private void SaveFailedPrompt(WebError error)
         {
             ShowSavePrompt("图片保存失败，请稍后尝试保存！");
         }
 
-        private void SaveImageToLibrary(Stream obj)
+        private void SaveImageToLibrary(Stream imageStream)
         {
             try
             {
@@ -349,11 +349,11 @@ namespace QiCheBaoJia.View
                 {
                     // The tick count makes each saved file name different.
                     var fileName = "汽车报价大全图片_" + DateTime.Now.Ticks + ".jpg";
-                    library.SavePicture(fileName, obj);
+                    library.SavePicture(fileName, imageStream);
                 }
                 // Tapping the success toast opens the phone's photo picker so the user can see the
                 // saved picture.
-                ShowSavePrompt("图片保存成功！　　[点击查看]", (a, b) =>
+                ShowSavePrompt("图片保存成功！　　[点击查看]", (sender, e) =>
                 {
                     var photoTask = new PhotoChooserTask();
                     photoTask.Show();
@@ -365,7 +365,7 @@ namespace QiCheBaoJia.View
             }
         }
 
-        private void ShowSavePrompt(string msg, EventHandler<System.Windows.Input.GestureEventArgs> eventArgs = null)
+        private void ShowSavePrompt(string msg, EventHandler<System.Windows.Input.GestureEventArgs> tapHandler = null)
         {
             // Callbacks from the web request may come off the UI thread, so the toast is built on
             // the dispatcher.
@@ -380,8 +380,8 @@ namespace QiCheBaoJia.View
                     ImageSource = new BitmapImage(new Uri("/Toolkit.Content/small_icon.png", UriKind.Relative)),
                     Message = msg
                 };
-                if (eventArgs != null)
-                    _prompt.Tap += eventArgs;
+                if (tapHandler != null)
+                    _prompt.Tap += tapHandler;
                 _prompt.Show();
             });
         }

@@ -66,7 +66,7 @@ namespace QiCheBaoJia.View
             // The callbacks are static on the SDK page, so they are set again on every visit to
             // point at this instance.
             AuthenticationView.OAuth2VerifyCompleted = VerifyBack;
-            AuthenticationView.OBrowserCancelled = CancleEvent;
+            AuthenticationView.OBrowserCancelled = CancelEvent;
 
             #region 跳转至验证界面
             // Navigation is deferred through the dispatcher because it cannot start while this
@@ -91,7 +91,7 @@ namespace QiCheBaoJia.View
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void CancleEvent(object sender,EventArgs e)
+        private void CancelEvent(object sender,EventArgs e)
         {
 
             this.Dispatcher.BeginInvoke(this.GoBack);
@@ -146,7 +146,7 @@ namespace QiCheBaoJia.View
         /// 登录结束处理
         /// </summary>
         /// <param name="errCode"></param>
-        private void VerifyBack(bool isSucess, SdkAuthError errCode, SdkAuth2Res response)
+        private void VerifyBack(bool isSuccess, SdkAuthError errCode, SdkAuth2Res response)
         {
             switch (errCode.errCode)
             {

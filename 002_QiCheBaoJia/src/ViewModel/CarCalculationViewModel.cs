@@ -146,9 +146,9 @@ namespace QiCheBaoJia.ViewModel
             }
 
             // obj must not be null, since ToString is called on it.
-            string sss = obj.ToString();
+            string packageName = obj.ToString();
             //基础
-            if (sss == "basic")
+            if (packageName == "basic")
             {
                 // Exactly one package is marked shown. The recalculation methods rely on that to
                 // decide which total goes into VISum.
@@ -167,7 +167,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation.VISum = Calculation.InsuranceNo1.VISum;
             }
             //经济
-            else if (sss == "economic")
+            else if (packageName == "economic")
             {
                 Calculation.InsuranceNo1.IsShow = false;
                 Calculation.InsuranceNo2.IsShow = true;
@@ -181,7 +181,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation.VISum = Calculation.InsuranceNo2.VISum;
             }
             //全面
-            else if (sss == "full")
+            else if (packageName == "full")
             {
                 Calculation.InsuranceNo1.IsShow = false;
                 Calculation.InsuranceNo2.IsShow = false;
@@ -195,7 +195,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation.VISum = Calculation.InsuranceNo3.VISum;
             }
             //用户自定义
-            else if (sss == "userdefined")
+            else if (packageName == "userdefined")
             {
                 Calculation.InsuranceNo1.IsShow = false;
                 Calculation.InsuranceNo2.IsShow = false;
@@ -209,7 +209,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation.VISum = Calculation.InsuranceNo4.VISum;
             }
             //基础
-            else if (sss == "basic2")
+            else if (packageName == "basic2")
             {
                 Calculation2.InsuranceNo1.IsShow = true;
                 Calculation2.InsuranceNo2.IsShow = false;
@@ -223,7 +223,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation2.VISum = Calculation2.InsuranceNo1.VISum;
             }
             //经济
-            else if (sss == "economic2")
+            else if (packageName == "economic2")
             {
                 Calculation2.InsuranceNo1.IsShow = false;
                 Calculation2.InsuranceNo2.IsShow = true;
@@ -237,7 +237,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation2.VISum = Calculation2.InsuranceNo2.VISum;
             }
             //全面
-            else if (sss == "full2")
+            else if (packageName == "full2")
             {
                 Calculation2.InsuranceNo1.IsShow = false;
                 Calculation2.InsuranceNo2.IsShow = false;
@@ -251,7 +251,7 @@ namespace QiCheBaoJia.ViewModel
                 Calculation2.VISum = Calculation2.InsuranceNo3.VISum;
             }
             //用户自定义
-            else if (sss == "userdefined2")
+            else if (packageName == "userdefined2")
             {
                 Calculation2.InsuranceNo1.IsShow = false;
                 Calculation2.InsuranceNo2.IsShow = false;

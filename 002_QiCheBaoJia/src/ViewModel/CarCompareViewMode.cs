@@ -96,16 +96,16 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void ToCompare(object obj)
         {
-            var sumbitButton = obj as Button;
-            if (sumbitButton == null)
+            var submitButton = obj as Button;
+            if (submitButton == null)
             {
                 return;
             }
-            if (((ContentControl)sumbitButton).Content != null 
+            if (submitButton.Content != null 
                 && ButtonContent == "隐藏相同项")
             {
                 ButtonContent = "显示相同项";
-               ((ContentControl)sumbitButton).Content="显示相同项";
+               submitButton.Content="显示相同项";
                 var list = new List<CarParamItem>();
                 allParam.Clear();
                 foreach (var item in ParamGroupList)
@@ -151,7 +151,7 @@ namespace QiCheBaoJia.ViewModel
             else
             {
                 ParamGroupList.Clear();
-                ((ContentControl)sumbitButton).Content = "隐藏相同项";
+                submitButton.Content = "隐藏相同项";
                 ButtonContent = "隐藏相同项";
                 ParamGroupList.Clear();
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
@@ -674,14 +674,14 @@ namespace QiCheBaoJia.ViewModel
 
                 // The groups from the first stage are passed on as ExtendData to the value
                 // request. IsCarCompare marks this as a compare request.
-                var _service = new CarParamListService(carID, false)
+                var service = new CarParamListService(carID, false)
                 {
                     IsCarCompare=true,
                     UpdateDataAction = list => FillupCarParamList(list, isCarModeNo1, paramGroupListClear),
                     UpdateErrorAction = FillupCarParamFailed,
                     ExtendData = group,
                 };
-                _service.LoadData();
+                service.LoadData();
             });
         }
 

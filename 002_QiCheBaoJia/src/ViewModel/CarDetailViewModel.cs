@@ -140,7 +140,7 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         public CarDetailViewModel()
         {
-            InitailData();
+            InitialData();
             CurrentCity = AppConfig.DefaultCity;
             IsLoading = true;
             _priceDetail = null;
@@ -157,7 +157,7 @@ namespace QiCheBaoJia.ViewModel
         /// <summary>
         /// 此方法用来初始化数据
         /// </summary>
-        private void InitailData()
+        private void InitialData()
         {
             DealerList = new ObservableCollection<DealerPrice>();
             ParamGroupList = new ObservableCollection<GroupList<CarParamItem>>();
@@ -199,7 +199,7 @@ namespace QiCheBaoJia.ViewModel
         {
             // New collections are created rather than cleared; the change is raised so the view
             // binds to the new instances.
-            InitailData();
+            InitialData();
             InitialDealerList();
             InitialPrice();
             InitialCarParam();
@@ -299,7 +299,7 @@ namespace QiCheBaoJia.ViewModel
         {
             DealerEnquiryOrder model = null;
             if (sender is DealerPrice)
-                model = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerEnquiryOrder>(sender as DealerPrice, CarName, 1);
+                model = DealerOrderViewModel.GenerateEnquiryOrderEntity<DealerEnquiryOrder>(sender as DealerPrice, CarName, 1);
 
             if (model == null)
                 return;

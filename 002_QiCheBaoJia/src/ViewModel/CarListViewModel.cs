@@ -26,13 +26,13 @@ namespace QiCheBaoJia.ViewModel
         public CarListViewModel()
         {
             SelectedCarCommand = new RelayCommand<object>(SelectedCar);
-            InitailData();
+            InitialData();
         }
 
         /// <summary>
         /// 初始化数据
         /// </summary>
-        private void InitailData()
+        private void InitialData()
         {
             CarYearList = new ObservableCollection<GroupList<CarModel>>();
             RaisePropertyChanged("CarYearList");
@@ -63,7 +63,7 @@ namespace QiCheBaoJia.ViewModel
         private void InitialCarList()
         {
             IsLoading = true;
-            InitailData();
+            InitialData();
 
             _carListService = new CarListService(SerialID)
                                   {

@@ -88,7 +88,7 @@ namespace QiCheBaoJia.ViewModel
             return string.Join(",", list);
         }
 
-        private void InitialNewCarNewsList(int cityID, string ids = "")
+        private void InitialCarNumberList(int cityID, string ids = "")
         {
             // An empty id list falls back to every unwon applicant of the city, so a caller that
             // passes one new LotteryID queries just that applicant.
@@ -255,7 +255,7 @@ namespace QiCheBaoJia.ViewModel
                 this._defaultButtonItems = new List<ApplicationBarIconButton>();
                 foreach (ApplicationBarIconButton item in appBar.Buttons)
                 {
-                    this._defaultButtonItems.Add(item as ApplicationBarIconButton);
+                    this._defaultButtonItems.Add(item);
                 }
             }
             appBar.Buttons.Clear();
@@ -282,7 +282,7 @@ namespace QiCheBaoJia.ViewModel
                        city.Items = new ObservableCollection<CarNumberUser>(CarNumberUserData.GetCarNumberUser(city.CityID));
                        city.IsEmpty = city.Items.IsEmpty();
                        city.IsLoaded = true;
-                       InitialNewCarNewsList(city.CityID);
+                       InitialCarNumberList(city.CityID);
                    }
                }
            });
@@ -306,7 +306,7 @@ namespace QiCheBaoJia.ViewModel
                     city.IsEmpty = city.Items.IsEmpty();
                     InitialAppBar(city.IsEmpty);
                 }
-                InitialNewCarNewsList(carNumberUser.CityID, carNumberUser.LotteryID);
+                InitialCarNumberList(carNumberUser.CityID, carNumberUser.LotteryID);
             });
         }
 

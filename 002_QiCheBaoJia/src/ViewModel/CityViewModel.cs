@@ -132,7 +132,7 @@ namespace QiCheBaoJia.ViewModel
             {
                 // The area groups are fetched from the city service on first access and then
                 // cached.
-                return (_areaGroupList == null) ? _areaGroupList = GetAeraGroupList() : _areaGroupList;
+                return (_areaGroupList == null) ? _areaGroupList = GetAreaGroupList() : _areaGroupList;
             }
         }
 
@@ -140,7 +140,7 @@ namespace QiCheBaoJia.ViewModel
         /// 获取省市
         /// </summary>
         /// <returns></returns>
-        private List<TabInGroup<City>> GetAeraGroupList()
+        private List<TabInGroup<City>> GetAreaGroupList()
         {
             return _cityService.GetAreaGroupList();
         }

@@ -10,7 +10,7 @@ namespace QiCheBaoJia.ViewModel
     {
         #region Fields
 
-        private UrlContentService _newsSerive;
+        private UrlContentService _newsService;
         private readonly UrlContentService _templateService;
 
         #endregion
@@ -61,8 +61,8 @@ namespace QiCheBaoJia.ViewModel
         {
             NewsID = newsID;
             IsFirst = true;
-            _newsSerive = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail, EmptyContent = EmptyNewsCallback };
-            _newsSerive.LoadData();
+            _newsService = new UrlContentService(TorneFen.Phone.Feed.Dealer.NewsDetail(newsID).BaseUrl) { UpdateDataAction = UpdateContent, UpdateErrorAction = ExecuteFail, EmptyContent = EmptyNewsCallback };
+            _newsService.LoadData();
         }
 
         private void EmptyNewsCallback()

@@ -109,10 +109,10 @@ namespace QiCheBaoJia.ViewModel
             {
                 // Both checks are called before testing either, so every field's error message is
                 // refreshed in one pass instead of stopping at the first failure.
-                bool NameError = CheckNameAndMobile(SwapOrder);
-                bool OtherError = CheckOther();
+                bool nameOrMobileError = CheckNameAndMobile(SwapOrder);
+                bool otherError = CheckOther();
 
-                if (NameError || OtherError)
+                if (nameOrMobileError || otherError)
                     return;
 
                 IsLoading = true;
@@ -546,12 +546,12 @@ namespace QiCheBaoJia.ViewModel
 
         #region StaticMethod
 
-        internal static TOrder GeneralEnquiryOrderEntity<TOrder>(DealerPrice dealerPrice, string name, int orderType = 1)
+        internal static TOrder GenerateEnquiryOrderEntity<TOrder>(DealerPrice dealerPrice, string name, int orderType = 1)
             where TOrder : DealerEnquiryOrder, new()
         {
             // Name and mobile start as empty strings rather than null, so the mobile regex check
             // can run on an untouched form.
-            var entity = new TOrder
+            return new TOrder
             {
                 CarID = dealerPrice.CarID,
                 CarName = name,
@@ -563,11 +563,9 @@ namespace QiCheBaoJia.ViewModel
                 Username = string.Empty,
                 HasSms = dealerPrice.SmsPrice == "1",
             };
-
-            return entity;
         }
 
-        internal static DealerEnquiryOrder GeneralEnquiryOrderEntity(DealerPromotion promotion, DealerPromotionItem carItem, int orderType = 1)
+        internal static DealerEnquiryOrder GenerateEnquiryOrderEntity(DealerPromotion promotion, DealerPromotionItem carItem, int orderType = 1)
         {
             var entity = new DealerEnquiryOrder
             {

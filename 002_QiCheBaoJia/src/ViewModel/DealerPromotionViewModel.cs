@@ -84,7 +84,7 @@ namespace QiCheBaoJia.ViewModel
         public DealerPromotionViewModel()
         {
             //初始化数据
-            InitailData();
+            InitialData();
             
             //事件绑定
             DealerOrderCommand = new RelayCommand<object>(ToDealerOrder);
@@ -112,7 +112,7 @@ namespace QiCheBaoJia.ViewModel
         /// Placeholder objects keep bindings from reading properties of null before any data
         /// arrives.
         /// </summary>
-        private void InitailData()
+        private void InitialData()
         {
             PromotionItem = new DealerPromotion();
             PromotionDetail = new DealerPromotionDetail();
@@ -340,16 +340,16 @@ namespace QiCheBaoJia.ViewModel
         {
             //此次股预约基本信息
             DealerEnquiryOrder order = null;
-            // The first argument of GeneralEnquiryOrderEntity is always PromotionItem; the sender
+            // The first argument of GenerateEnquiryOrderEntity is always PromotionItem; the sender
             // only decides whether a specific promotion item is passed, and any other sender type
             // does nothing.
             if (sender is DealerPromotion)
             {
-                order = DealerOrderViewModel.GeneralEnquiryOrderEntity(PromotionItem, null, 1);
+                order = DealerOrderViewModel.GenerateEnquiryOrderEntity(PromotionItem, null, 1);
             }
             else if (sender is DealerPromotionItem)
             {
-                order = DealerOrderViewModel.GeneralEnquiryOrderEntity(PromotionItem, sender as DealerPromotionItem, 1);
+                order = DealerOrderViewModel.GenerateEnquiryOrderEntity(PromotionItem, sender as DealerPromotionItem, 1);
             }
             if (order == null)
             {

@@ -151,13 +151,13 @@ namespace QiCheBaoJia.ViewModel
                 case 1:                    
                 case 2:                    
                     //前往预约下单或价格查询
-                    DealerEnquiryOrder order = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerEnquiryOrder>(priceInfo, CarName, type);
+                    DealerEnquiryOrder order = DealerOrderViewModel.GenerateEnquiryOrderEntity<DealerEnquiryOrder>(priceInfo, CarName, type);
                     PageParameter = order;
                     Navigate(PageView.DealerEnquiryOrder.AsUri());
                     break;
                 case 3:
                     //前往置换下单
-                    DealerSwapOrder swapOrder = DealerOrderViewModel.GeneralEnquiryOrderEntity<DealerSwapOrder>(priceInfo, CarName, 6);
+                    DealerSwapOrder swapOrder = DealerOrderViewModel.GenerateEnquiryOrderEntity<DealerSwapOrder>(priceInfo, CarName, 6);
                     swapOrder.CarPrice = priceInfo.CarVendorPrice;
                     PageParameter = swapOrder;
                     Navigate(PageView.DealerSwapOrder.AsUri());

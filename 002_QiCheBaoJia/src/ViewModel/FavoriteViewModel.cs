@@ -131,23 +131,23 @@ namespace QiCheBaoJia.ViewModel
                     // SelectedItems is copied first because it is changed while the loop runs.
                     Array copy = Array.CreateInstance(typeof(Object), list.SelectedItems.Count);
                     list.SelectedItems.CopyTo(copy, 0);
-                    foreach (object s in copy)
+                    foreach (object item in copy)
                     {
-                        if (s is CarSerial)
+                        if (item is CarSerial)
                         {
-                            CarData.Remove(s as CarSerial);
+                            CarData.Remove(item as CarSerial);
                         }
-                        else if (s is DealerDetail)
+                        else if (item is DealerDetail)
                         {
-                            DealerData.Remove(s as DealerDetail);
+                            DealerData.Remove(item as DealerDetail);
                         }
                         // The count covers only the entries FavoriteData actually removed; items
                         // leave the on-screen collections either way.
-                        if (FavoriteData.Remove(s))
+                        if (FavoriteData.Remove(item))
                         {
                             removes++;
                         }
-                        list.SelectedItems.Remove(s);
+                        list.SelectedItems.Remove(item);
                         // Stops once the selection is empty, which can happen before the copy is
                         // exhausted if removing an item also drops it from SelectedItems.
                         if (list.SelectedItems.Count == 0)

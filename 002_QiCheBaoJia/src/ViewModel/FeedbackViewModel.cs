@@ -47,12 +47,12 @@ namespace QiCheBaoJia.ViewModel
             Deployment.Current.Dispatcher.BeginInvoke(() => 
             {
                 this.IsLoading = false;
-                string text;
+                string message;
                 Action completedEvent = null;
                 // An empty or missing result list is treated as a failure.
                 if (list.IsEmpty())
                 {
-                    text = "反馈失败，请稍后再试！";
+                    message = "反馈失败，请稍后再试！";
                 }
                 else
                 {
@@ -60,7 +60,7 @@ namespace QiCheBaoJia.ViewModel
                     // message and keeps the typed text.
                     if (list[0].Status == "2")
                     {
-                        text = "感谢您的反馈意见";
+                        message = "感谢您的反馈意见";
                         // Clearing and leaving the page wait until the toast is dismissed, so the
                         // thanks message stays visible.
                         completedEvent = delegate() 
@@ -71,10 +71,10 @@ namespace QiCheBaoJia.ViewModel
                     }
                     else
                     {
-                        text = list[0].Message;
+                        message = list[0].Message;
                     }
                 }
-                base.ShowToastPrompt(text, string.Empty, null, delegate(object s, PopUpEventArgs<string, PopUpResult> e) 
+                base.ShowToastPrompt(message, string.Empty, null, delegate(object s, PopUpEventArgs<string, PopUpResult> e) 
                 {
                     if (completedEvent != null)
                         completedEvent();

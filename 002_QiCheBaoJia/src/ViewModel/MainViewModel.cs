@@ -40,10 +40,10 @@ namespace QiCheBaoJia.ViewModel
             Messenger.Default.Register<CarSerial>(this, PageView.MainPage, CarSerialSelectedCallBack);
             this.SelectedCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>(IamSelected);
             this.SelectedPromotionCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>(SelectedPromotion);
-            this.RefreshCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>(RefreshPromationList);
+            this.RefreshCommand = new GalaSoft.MvvmLight.Command.RelayCommand<object>(RefreshPromotionList);
             this.NextPageCommand = new GalaSoft.MvvmLight.Command.RelayCommand(() => 
             {
-                Deployment.Current.Dispatcher.BeginInvoke(NextPromationList);
+                Deployment.Current.Dispatcher.BeginInvoke(NextPromotionList);
             });
             this.SelectCityCommand = new GalaSoft.MvvmLight.Command.RelayCommand(() => 
             {
@@ -204,14 +204,14 @@ namespace QiCheBaoJia.ViewModel
         /// <summary>
         /// Requires InitialPromotionList to have run; _promotionService is null until then.
         /// </summary>
-        private void NextPromationList()
+        private void NextPromotionList()
         {
             this.PromotionIsLoading = true;
             this._promotionService.NextPage(this.CurrentCity.CityID, this.CurrentCarSerial.SerialID);
             this._promotionService.LoadData();
         }
 
-        private void RefreshPromationList(object sender)
+        private void RefreshPromotionList(object sender)
         {
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
@@ -220,11 +220,11 @@ namespace QiCheBaoJia.ViewModel
                 {
                     (sender as ScrollViewer).ScrollToVerticalOffset(0);
                 }
-                // Paging is reset to before the first page, so NextPromationList (which steps the
+                // Paging is reset to before the first page, so NextPromotionList (which steps the
                 // page first) loads page 1 again; refresh mode makes AddRange replace rather than append.
                 this._promotionService.InitialPage();
                 this._promotionService.PageIndex = 0;
-                this.NextPromationList();
+                this.NextPromotionList();
             });
         }
 
@@ -324,11 +324,11 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void SelectedPromotion(object sender)
         {
-            ListBox item = sender.AsListBox();
-            if (item == null || !(item.SelectedItem is DealerPromotion)) return;
-            var dealerPromotion = item.SelectedItem as DealerPromotion;
+            ListBox list = sender.AsListBox();
+            if (list == null || !(list.SelectedItem is DealerPromotion)) return;
+            var dealerPromotion = list.SelectedItem as DealerPromotion;
 
-            item.SelectedItem = null;
+            list.SelectedItem = null;
             PageParameter = dealerPromotion;
             base.Navigate(PageViewMethod.AsUri(PageView.DealerPromotion, Fields.NewsID, dealerPromotion.NewsID, Fields.CarName, dealerPromotion.CarName, Fields.DealerID, dealerPromotion.DealerID));
         }

@@ -166,10 +166,10 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void SelectedNewCarNews(object sender)
         {
-            ListBox item = sender.AsListBox();
-            if (item == null || !(item.SelectedItem is NewCarNews)) return;
-            var origin = item.SelectedItem as NewCarNews;
-            item.SelectedItem = null;
+            ListBox list = sender.AsListBox();
+            if (list == null || !(list.SelectedItem is NewCarNews)) return;
+            var origin = list.SelectedItem as NewCarNews;
+            list.SelectedItem = null;
             var news = new News 
             {
                 NewsID = origin.NewsID,

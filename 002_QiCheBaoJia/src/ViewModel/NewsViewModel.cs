@@ -15,7 +15,7 @@ namespace QiCheBaoJia.ViewModel
     public class NewsViewModel : GeneralViewModel
     {
         private UrlContentService _templateService;
-        private NewsDetailService _newsSerive;
+        private NewsDetailService _newsService;
 
         public Action LoadingAction { get; set; }
         public Action FailAction { get; set; }
@@ -25,31 +25,31 @@ namespace QiCheBaoJia.ViewModel
 
         public void LoadNewsContent(int newsID)
         {
-            _newsSerive = new NewsDetailService(newsID)
+            _newsService = new NewsDetailService(newsID)
             {
                 UpdateDataAction = UpdateContent,
                 UpdateErrorAction = ExecuteFail
             };
-            _newsSerive.LoadData();
+            _newsService.LoadData();
         }
 
-        private void UpdateContent(List<NewsDetail> obj)
+        private void UpdateContent(List<NewsDetail> list)
         {
-            if (obj == null || obj.Count == 0)
+            if (list == null || list.Count == 0)
             {
                 ExecuteFail(null);
                 return;
             }
-            NewsContent = obj[0];
+            NewsContent = list[0];
 
             // The template can only be fetched after the article arrives, because its address
             // comes from the article's Template field.
             LoadTemplate(NewsContent.Template);
         }
 
-        private void LoadTemplate(string tempUrl)
+        private void LoadTemplate(string templateUrl)
         {
-            _templateService = new UrlContentService(tempUrl, true)
+            _templateService = new UrlContentService(templateUrl, true)
             {
                 UpdateDataAction = UpdateTemplate,
                 UpdateErrorAction = ExecuteFail
@@ -58,16 +58,16 @@ namespace QiCheBaoJia.ViewModel
             
         }
 
-        private void UpdateTemplate(List<string> obj)
+        private void UpdateTemplate(List<string> list)
         {                                   
             // An empty template result is reported through FailAction, the same as an empty
             // article result.
-            if (obj == null || obj.Count == 0)
+            if (list == null || list.Count == 0)
             {
                 ExecuteFail(null);
                 return;
             }
-            NewsTemplate = obj[0];
+            NewsTemplate = list[0];
             // LoadingAction runs only after both NewsContent and NewsTemplate are set, so the view
             // can render without null checks.
             ExecuteLoading();

@@ -46,13 +46,13 @@ namespace QiCheBaoJia.ViewModel
         {
             // The album list comes only from PageParameter, which is cleared after one use; with
             // no list passed, no albums are shown.
-            var tempList = PageParameter is List<PhotoList> ? PageParameter as List<PhotoList> : new List<PhotoList>();
+            var albums = PageParameter is List<PhotoList> ? PageParameter as List<PhotoList> : new List<PhotoList>();
             PageParameter = null;
             int index = 0;
             AlbumList.Clear();
             var photoData = new Dictionary<int, List<PhotoList>>();
 
-            foreach(var item in tempList)
+            foreach(var item in albums)
             {
                 PhotoGroup photoGroup = new PhotoGroup(item);
                 // Albums with no images are skipped, so GroupIndex stays contiguous and matches

@@ -100,20 +100,20 @@ namespace QiCheBaoJia.ViewModel
         {
             // Level numbers double as the ReviewList and EmptyList index, so they must stay within
             // 1-3.
-            foreach (var item in new int[] { 3, 2, 1 })
+            foreach (var level in new int[] { 3, 2, 1 })
             {
-                ReviewListService service = new ReviewListService(SerialID, item)
+                ReviewListService service = new ReviewListService(SerialID, level)
                 {
-                    ExtendData = item,
+                    ExtendData = level,
                     UpdateDataExtendAction = FillupReviewList,
                     UpdateErrorAction = UpdatePageFailed
                 };
                 service.LoadData();
             }
         }
-        private void FillupReviewList(List<ReviewDetail> list, object arg2)
+        private void FillupReviewList(List<ReviewDetail> list, object extendData)
         {
-            int level = arg2.AsInt();
+            int level = extendData.AsInt();
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
                 IsLoading = false;

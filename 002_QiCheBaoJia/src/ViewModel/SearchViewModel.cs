@@ -185,9 +185,9 @@ namespace QiCheBaoJia.ViewModel
             IsLoading = false;
         }
 
-        private static List<SearchSerialResult> GetDesignModoList()
+        private static List<SearchSerialResult> GetDesignModeList()
         {
-            var result = new List<SearchSerialResult>()
+            return new List<SearchSerialResult>()
             {
                 new SearchSerialResult(){ AliasName = "奥迪Q3" , SerialID = "3395"},
                 new SearchSerialResult(){ AliasName = "奥迪A4L" , SerialID = "2593"},
@@ -198,7 +198,6 @@ namespace QiCheBaoJia.ViewModel
                 new SearchSerialResult(){ AliasName = "奥德" , SerialID = "2750"},
                 new SearchSerialResult(){ AliasName = "奥迪A7" , SerialID = "2837"}
             };
-            return result;
         }
 
         public void SerialSelected(object sender)

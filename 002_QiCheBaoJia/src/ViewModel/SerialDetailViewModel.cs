@@ -23,7 +23,7 @@ namespace QiCheBaoJia.ViewModel
     public class SerialDetailViewModel : GeneralViewModel
     {
         private CarSerial _serialDetail = new CarSerial();
-        private SerialDetailService _serialDetialService;
+        private SerialDetailService _serialDetailService;
         private bool _allowFavorite;
         private bool _isAddFavorite;
         private CarListService _carListService;
@@ -39,7 +39,7 @@ namespace QiCheBaoJia.ViewModel
         private string _reviewReport1;
         private bool _reviewIsEmpty;
         private bool _carListIsLoading;
-        private NewsListService _newService;
+        private NewsListService _newsService;
         private bool _newsIsEmpty;
         private ForumTopicService _forumService;
         private bool _forumIsEmpty;
@@ -193,27 +193,27 @@ namespace QiCheBaoJia.ViewModel
         /// </summary>
         private void InitialSerialDetail()
         {
-            _serialDetialService = new SerialDetailService(SerialID)
+            _serialDetailService = new SerialDetailService(SerialID)
             {
-                UpdateDataAction = FillupSerialDetial,
+                UpdateDataAction = FillupSerialDetail,
                 UpdateErrorAction = base.UpdatePageFailed
             };
 
-            _serialDetialService.LoadData();
+            _serialDetailService.LoadData();
         }
 
         /// <summary>
         /// 填充车系信息
         /// </summary>
-        private void FillupSerialDetial(List<CarSerial> obj)
+        private void FillupSerialDetail(List<CarSerial> list)
         {
-            if (obj != null && obj.Count > 0)
+            if (list != null && list.Count > 0)
             {
                 // Only the first returned series is used, and a null or empty result leaves
                 // CurrentSerial unchanged. The update is marshalled to the UI thread, because
                 // CurrentSerial raises PropertyChanged for bindings. Its ForumID then starts the forum.
                 // A late detail of a series no longer shown is dropped.
-                Deployment.Current.Dispatcher.BeginInvoke(() => { if (obj[0].SerialID != SerialID) return; CurrentSerial = obj[0]; InitialForum(); });
+                Deployment.Current.Dispatcher.BeginInvoke(() => { if (list[0].SerialID != SerialID) return; CurrentSerial = list[0]; InitialForum(); });
             }
         }
 
@@ -789,11 +789,11 @@ namespace QiCheBaoJia.ViewModel
         {
             // The service is created with a fixed 3 as its first argument, together with the
             // series id.
-            _newService = new NewsListService(3, SerialID)
+            _newsService = new NewsListService(3, SerialID)
             { UpdateDataAction = FillupNewsList, UpdateErrorAction = base.UpdatePageFailed };
             NewsIsEmpty = true;
             NewsList.Clear();
-            _newService.LoadData();
+            _newsService.LoadData();
         }
 
         private void SelectedNews(object sender)
@@ -863,11 +863,11 @@ namespace QiCheBaoJia.ViewModel
 
             _forumService = new ForumTopicService(CurrentSerial.ForumID, 1)
             {
-                UpdateDataAction = FillupFourmList,
+                UpdateDataAction = FillupForumList,
                 UpdateErrorAction = base.UpdatePageFailed
             };
 
-            // The section stays empty until FillupFourmList reports results. The list is cleared
+            // The section stays empty until FillupForumList reports results. The list is cleared
             // so a reused collection never shows topics from another forum.
             ForumIsEmpty = true;
             ForumList.Clear();
@@ -893,7 +893,7 @@ namespace QiCheBaoJia.ViewModel
         /// <summary>
         /// 填充论坛
         /// </summary>
-        private void FillupFourmList(List<ForumTopic> list)
+        private void FillupForumList(List<ForumTopic> list)
         {
             Deployment.Current.Dispatcher.BeginInvoke(
                 () =>

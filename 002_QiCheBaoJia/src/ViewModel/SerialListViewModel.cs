@@ -83,14 +83,14 @@ namespace QiCheBaoJia.ViewModel
         #region constructor
         public SerialListViewModel()
         {
-            IntitialData();
+            InitialData();
             MasterName = "品牌";
             IsLoading = true;
 
             SelectedCommand = new RelayCommand<Object>(DoSelectSerial);
         }
 
-        private void IntitialData()
+        private void InitialData()
         {
             Items = new ObservableCollection<GroupList<CarSerial>>();
         }
@@ -119,7 +119,7 @@ namespace QiCheBaoJia.ViewModel
         {
             // A fresh collection replaces the old one so results from a previous brand are not
             // mixed in; the change is raised so the view binds to it.
-            IntitialData();
+            InitialData();
             RaisePropertyChanged("Items");
             MasterID = masterID;
             // A new service per brand; its callbacks fill the page or report the failure.
@@ -167,10 +167,9 @@ namespace QiCheBaoJia.ViewModel
             //注销选中
             longListSelector.SelectedItem = null;
 
-            int state = IsSelectMode;
             // Mode 1 returns the series to the caller; modes 2 to 5 open the model list and pass
             // the mode on; any other value opens the series detail.
-            switch (state) {
+            switch (IsSelectMode) {
                 case 1:
                     SetSelectAndBack(serial);
                     break;
